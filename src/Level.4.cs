@@ -222,9 +222,9 @@ namespace OCD
                     {
                         // Collision Detection
                         TileCollision collision = this.GetCollision(x, y);
-                        // None and Reaction tiles never block particles. Reaction tiles only
+                        // Passable and Reaction tiles never block particles. Reaction tiles only
                         // matter to movable tiles.
-                        if (collision == TileCollision.None || collision == TileCollision.Reaction)
+                        if (collision == TileCollision.Passable || collision == TileCollision.Reaction)
                         {
                             continue;
                         }
