@@ -1,0 +1,41 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input.Touch;
+
+namespace OCD
+{
+    /// <summary>
+    /// The game: a landscape window whose screens are drawn in a 1280x768 space, the screen
+    /// manager, the save and audio components and the accelerometer. It starts on the splash
+    /// screen, which then loads the main menu.
+    /// </summary>
+    public class GameStateManagementGame : Game
+    {
+        GraphicsDeviceManager graphics;
+        ScreenManager screenManager;
+
+        public GameStateManagementGame(GooglePlayHelper helper)
+        {
+            graphics = new GraphicsDeviceManager(this);
+            graphics.PreferredBackBufferWidth = 1280;
+            graphics.PreferredBackBufferHeight = 768;
+            graphics.SupportedOrientations = DisplayOrientation.LandscapeLeft | DisplayOrientation.LandscapeRight;
+
+            Content.RootDirectory = "Content";
+
+            screenManager = new ScreenManager(this, helper);
+            Components.Add(screenManager);
+
+            SaveComponent.Initialize(this);
+            AudioManagerClass.Initialize(this);
+            Accelerometer.Initialize();
+
+            // There is no touch screen on the desktop: the mouse stands in for a finger, for the
+            // touches and for the gestures.
+            TouchPanel.EnableMouseTouchPoint = true;
+            TouchPanel.EnableMouseGestures = true;
+            IsMouseVisible = true;
+
+            screenManager.AddScreen(new SplashScreen(), null);
+        }
+    }
+}
