@@ -27,12 +27,13 @@ namespace ProjectMercury
 
         /// <summary>
         /// Centres the bounding box on Position, half the drawn size wide: the solid core of a
-        /// soft particle texture. It is at least one pixel.
+        /// soft particle texture. It is at least one pixel. Position is cut to whole pixels, as the
+        /// game's collision code does, so a particle it has set down keeps the same box.
         /// </summary>
         internal void UpdateBounds()
         {
             int size = System.Math.Max(1, (int)(Scale / 2));
-            boundingBox = new Rectangle((int)System.Math.Round(Position.X - size / 2f), (int)System.Math.Round(Position.Y - size / 2f), size, size);
+            boundingBox = new Rectangle((int)Position.X - size / 2, (int)Position.Y - size / 2, size, size);
         }
     }
 }
