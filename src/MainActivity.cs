@@ -91,7 +91,6 @@ namespace OCD {
 
             GameStateManagementGame game = new GameStateManagementGame(helper);
             SetContentView((View)game.Services.GetService(typeof(View)));
-            game.Run();
 
             connectivityManager = (ConnectivityManager)GetSystemService(Context.ConnectivityService);
             // Ads are initialised only if the premium purchase is already known at this point. The
@@ -103,6 +102,7 @@ namespace OCD {
             }
 
             adActivity = this;
+            game.Run();
         }
 
         /// <summary>
