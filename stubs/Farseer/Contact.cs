@@ -18,12 +18,19 @@ namespace FarseerPhysics.Dynamics.Contacts
     /// </summary>
     internal class ContactPoint
     {
+        private const float MaxRecovery = 4;
+
         private readonly Body a, b;
         private readonly Vector2 localA, localB, normal;
         private readonly float friction, restitution, approach;
-        private float lambda;
+        private float lambda, budget;
 
-        public ContactPoint(Fixture fixtureA, Fixture fixtureB, Vector2 pointA, Vector2 pointB, Vector2 normal)
+        /// <summary>
+        /// h is the substep. The position pass may remove what the bodies' own approach made in
+        /// this substep plus at most MaxRecovery units a second more, so a body pushed deep into
+        /// another (or a static body moved into jointed ones) is eased out instead of launched.
+        /// </summary>
+        public ContactPoint(Fixture fixtureA, Fixture fixtureB, Vector2 pointA, Vector2 pointB, Vector2 normal, float h)
         {
             a = fixtureA.Body;
             b = fixtureB.Body;
@@ -33,18 +40,18 @@ namespace FarseerPhysics.Dynamics.Contacts
             friction = (float)Math.Sqrt(a.Friction * b.Friction);
             restitution = Math.Max(a.Restitution, b.Restitution);
             approach = Vector2.Dot(RelativeVelocity(pointA - a.Position, pointB - b.Position), normal);
+            budget = (Math.Max(approach, 0) + MaxRecovery) * h;
         }
 
         /// <summary>Pushes the bodies apart along the normal, then holds them if friction can.</summary>
         public void SolvePosition()
         {
             Vector2 rA = Body.Rotate(localA, a.Rotation), rB = Body.Rotate(localB, b.Rotation);
-            float depth = Vector2.Dot(a.Position + rA - b.Position - rB, normal);
+            float depth = Math.Min(Vector2.Dot(a.Position + rA - b.Position - rB, normal), budget);
             if (depth <= 0)
                 return;
+            budget -= depth;
             float w = Weight(rA, rB, normal);
-            if (w == 0)
-                return;
             lambda += depth / w;
             Apply(rA, rB, -normal * (depth / w), false);
 

@@ -11,7 +11,7 @@ namespace FarseerPhysics.Collision
     internal static class Narrowphase
     {
         /// <summary>Adds the points where fixture a overlaps fixture b, with normals from a to b.</summary>
-        public static void Collide(Fixture a, Fixture b, List<ContactPoint> points)
+        public static void Collide(Fixture a, Fixture b, float h, List<ContactPoint> points)
         {
             if (a.Vertices == null && b.Vertices == null)
             {
@@ -20,15 +20,15 @@ namespace FarseerPhysics.Collision
                 if (distance > a.Radius + b.Radius)
                     return;
                 Vector2 n = distance > 1e-9f ? d / distance : Vector2.UnitY;
-                points.Add(new ContactPoint(a, b, a.WorldCenter + n * a.Radius, b.WorldCenter - n * b.Radius, n));
+                points.Add(new ContactPoint(a, b, a.WorldCenter + n * a.Radius, b.WorldCenter - n * b.Radius, n, h));
             }
             else if (b.Vertices == null)
             {
-                PolygonCircle(a, b, points, false);
+                PolygonCircle(a, b, h, points, false);
             }
             else if (a.Vertices == null)
             {
-                PolygonCircle(b, a, points, true);
+                PolygonCircle(b, a, h, points, true);
             }
             else
             {
@@ -40,21 +40,21 @@ namespace FarseerPhysics.Collision
                 if (separationB > 0)
                     return;
                 if (separationB > separationA + 1e-4f)
-                    Clip(b, edgeB, a, points, true);
+                    Clip(b, edgeB, a, h, points, true);
                 else
-                    Clip(a, edgeA, b, points, false);
+                    Clip(a, edgeA, b, h, points, false);
             }
         }
 
-        private static void Add(List<ContactPoint> points, Fixture first, Fixture second, Vector2 onFirst, Vector2 onSecond, Vector2 normal, bool flip)
+        private static void Add(List<ContactPoint> points, Fixture first, Fixture second, Vector2 onFirst, Vector2 onSecond, Vector2 normal, float h, bool flip)
         {
             if (flip)
-                points.Add(new ContactPoint(second, first, onSecond, onFirst, -normal));
+                points.Add(new ContactPoint(second, first, onSecond, onFirst, -normal, h));
             else
-                points.Add(new ContactPoint(first, second, onFirst, onSecond, normal));
+                points.Add(new ContactPoint(first, second, onFirst, onSecond, normal, h));
         }
 
-        private static void PolygonCircle(Fixture polygon, Fixture circle, List<ContactPoint> points, bool flip)
+        private static void PolygonCircle(Fixture polygon, Fixture circle, float h, List<ContactPoint> points, bool flip)
         {
             Vector2 c = circle.WorldCenter;
             int edge = 0;
@@ -74,7 +74,7 @@ namespace FarseerPhysics.Collision
             if (separation <= 0)
             {
                 // The centre is inside: push out through the nearest face.
-                Add(points, polygon, circle, c - n * separation, c - n * circle.Radius, n, flip);
+                Add(points, polygon, circle, c - n * separation, c - n * circle.Radius, n, h, flip);
                 return;
             }
             Vector2 v1 = polygon.WorldVertices[edge];
@@ -86,7 +86,7 @@ namespace FarseerPhysics.Collision
                 return;
             if (distance > 1e-9f)
                 n = (c - q) / distance;
-            Add(points, polygon, circle, q, c - n * circle.Radius, n, flip);
+            Add(points, polygon, circle, q, c - n * circle.Radius, n, h, flip);
         }
 
         /// <summary>The largest gap between b and any face of a (negative when they overlap).</summary>
@@ -112,7 +112,7 @@ namespace FarseerPhysics.Collision
         /// Clips the face of the incident polygon that most opposes the reference face to that
         /// face's side planes and adds the points that lie behind it.
         /// </summary>
-        private static void Clip(Fixture reference, int edge, Fixture incident, List<ContactPoint> points, bool flip)
+        private static void Clip(Fixture reference, int edge, Fixture incident, float h, List<ContactPoint> points, bool flip)
         {
             int count = reference.WorldVertices.Length;
             Vector2 n = reference.WorldNormals[edge];
@@ -131,7 +131,7 @@ namespace FarseerPhysics.Collision
             {
                 float separation = Vector2.Dot(n, w - v1);
                 if (separation <= 0)
-                    Add(points, reference, incident, w - n * separation, w, n, flip);
+                    Add(points, reference, incident, w - n * separation, w, n, h, flip);
             }
         }
 

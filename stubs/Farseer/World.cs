@@ -84,8 +84,9 @@ namespace FarseerPhysics.Dynamics
         public void RayCast(RayCastCallback callback, Vector2 point1, Vector2 point2)
         {
             float maxFraction = 1;
-            foreach (Body body in Bodies.ToArray())
+            for (int i = 0; i < Bodies.Count; i++)
             {
+                Body body = Bodies[i];
                 if (!body.Active)
                     continue;
                 body.Synchronize();
@@ -104,6 +105,7 @@ namespace FarseerPhysics.Dynamics
             }
         }
 
+        /// <summary>Advances dt seconds; joints, contacts and OnCollision use the bodies' current settings.</summary>
         public void Step(float dt)
         {
             if (dt <= 0)
@@ -179,7 +181,7 @@ namespace FarseerPhysics.Dynamics
                         foreach (Fixture fb in b.Fixtures)
                         {
                             int first = points.Count;
-                            Narrowphase.Collide(fa, fb, points);
+                            Narrowphase.Collide(fa, fb, SubStep, points);
                             if (points.Count == first)
                                 continue;
                             var key = (fa, fb);
