@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input.Touch;
 
 namespace OCD
 {
@@ -29,10 +28,7 @@ namespace OCD
             AudioManagerClass.Initialize(this);
             Accelerometer.Initialize();
 
-            // There is no touch screen on the desktop: the mouse stands in for a finger, for the
-            // touches and for the gestures.
-            TouchPanel.EnableMouseTouchPoint = true;
-            TouchPanel.EnableMouseGestures = true;
+            // Without a touch screen the mouse is the finger (InputState), so it stays visible.
             IsMouseVisible = true;
 
             screenManager.AddScreen(new SplashScreen(), null);
