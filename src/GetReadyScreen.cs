@@ -207,28 +207,28 @@ namespace OCD {
         PlayerIndex player;
         // Hardware back button returns to the stage select.
         if (!begin && (input.IsNewButtonPress(Buttons.Back, ControllingPlayer, out player))) {
-          // The hardware back button opens LevelSelectScreen one page higher than the on-screen
-          // back button does for the same levelIndex; levelIndex 100 also opens page 7 here.
+          // The hardware back button opens the stage's own page, as the on-screen back button
+          // does; levelIndex 100 opens page 7.
           if (levelIndex == -1) {
-            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(1, true));
+            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(0, true));
           }
           if (levelIndex == 9) {
-            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(2, true));
+            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(1, true));
           }
           if (levelIndex == 19) {
-            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(3, true));
+            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(2, true));
           }
           if (levelIndex == 29) {
-            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(4, true));
+            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(3, true));
           }
           if (levelIndex == 39) {
-            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(5, true));
+            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(4, true));
           }
           if (levelIndex == 49) {
-            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(6, true));
+            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(5, true));
           }
           if (levelIndex == 59) {
-            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(7, true));
+            LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(6, true));
           }
           if (levelIndex == 100) {
             LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(7, true));
