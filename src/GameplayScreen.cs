@@ -113,9 +113,6 @@ namespace OCD
 			this.levelIndex = levelIndex;
 
 			world = null;
-			// The pause screen is created here but its content only loads in LoadContent. This
-			// screen's own ScreenManager is used when it is passed in.
-			pauseScreen = new PauseMenuScreen(ScreenManager);
 			
 			// These lists start null. The first reload can then tell a list that was never taken
 			// from a level apart from one that was, and the null checks further down skip the
@@ -151,6 +148,8 @@ namespace OCD
 			ScreenManager.crtEffect.twitchTime = TimeSpan.FromSeconds(10);
 			
 			CreateParticleEffects();
+			// Made here, once AddScreen has set the ScreenManager the pause screen keeps.
+			pauseScreen = new PauseMenuScreen(ScreenManager);
 			pauseScreen.LoadContent();
 
 			// The pause button's hit area depends on the control mode, because the button layout
