@@ -60,19 +60,10 @@ namespace OCD.Tests
         /// </summary>
         LevelSelectScreen ShowLevelSelect(int page)
         {
-            ScreenManager manager = fixture.ScreenManager;
-            foreach (GameScreen screen in manager.GetScreens())
-            {
-                manager.RemoveScreen(screen);
-            }
-            if (!GlobalAssets.initialisedExtras)
-            {
-                GlobalAssets.LoadExtraContent(fixture.Game.Content);
-            }
             // Past the controls screen a first play shows.
             SaveComponent.firstPlay = false;
             LevelSelectScreen levelSelect = new LevelSelectScreen(page, false);
-            manager.AddScreen(levelSelect, PlayerIndex.One);
+            fixture.ShowAlone(levelSelect);
             fixture.Step(TimeSpan.FromSeconds(1));
             return levelSelect;
         }

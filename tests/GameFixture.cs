@@ -86,6 +86,23 @@ namespace OCD.Tests
             ScreenManager.Draw(gameTime);
         }
 
+        /// <summary>
+        /// Leaves screen alone on the stack, with the extra assets that the loading screen before
+        /// the main menu loads. Call it inside Run.
+        /// </summary>
+        public void ShowAlone(GameScreen screen)
+        {
+            foreach (GameScreen other in ScreenManager.GetScreens())
+            {
+                ScreenManager.RemoveScreen(other);
+            }
+            if (!GlobalAssets.initialisedExtras)
+            {
+                GlobalAssets.LoadExtraContent(Game.Content);
+            }
+            ScreenManager.AddScreen(screen, PlayerIndex.One);
+        }
+
         public void Dispose()
         {
             Run(() => Game.Dispose());

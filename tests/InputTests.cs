@@ -22,17 +22,8 @@ namespace OCD.Tests
         /// </summary>
         LevelSelectScreen ShowLevelSelect()
         {
-            ScreenManager manager = fixture.ScreenManager;
-            foreach (GameScreen screen in manager.GetScreens())
-            {
-                manager.RemoveScreen(screen);
-            }
-            if (!GlobalAssets.initialisedExtras)
-            {
-                GlobalAssets.LoadExtraContent(fixture.Game.Content);
-            }
             LevelSelectScreen levelSelect = new LevelSelectScreen(0, false);
-            manager.AddScreen(levelSelect, PlayerIndex.One);
+            fixture.ShowAlone(levelSelect);
             fixture.Step(TimeSpan.FromSeconds(1));
             return levelSelect;
         }

@@ -25,17 +25,8 @@ namespace OCD.Tests
         /// </summary>
         GameplayScreen Play(int levelIndex)
         {
-            ScreenManager manager = fixture.ScreenManager;
-            foreach (GameScreen screen in manager.GetScreens())
-            {
-                manager.RemoveScreen(screen);
-            }
-            if (!GlobalAssets.initialisedExtras)
-            {
-                GlobalAssets.LoadExtraContent(fixture.Game.Content);
-            }
             GameplayScreen gameplay = new GameplayScreen(levelIndex - 1);
-            manager.AddScreen(gameplay, PlayerIndex.One);
+            fixture.ShowAlone(gameplay);
             return gameplay;
         }
 

@@ -42,17 +42,8 @@ namespace OCD.Tests
         {
             fixture.Run(() =>
             {
-                ScreenManager manager = fixture.ScreenManager;
-                foreach (GameScreen screen in manager.GetScreens())
-                {
-                    manager.RemoveScreen(screen);
-                }
-                if (!GlobalAssets.initialisedExtras)
-                {
-                    GlobalAssets.LoadExtraContent(fixture.Game.Content);
-                }
                 LevelSelectScreen levelSelect = new LevelSelectScreen(0, false);
-                manager.AddScreen(levelSelect, PlayerIndex.One);
+                fixture.ShowAlone(levelSelect);
                 fixture.Step(TimeSpan.FromSeconds(1));
 
                 // 300 pixels, short of a quarter of 1280: stage 1 slides back into place.

@@ -55,17 +55,8 @@ namespace OCD.Tests
             {
                 using (TempSaveFolder folder = new TempSaveFolder())
                 {
-                    ScreenManager manager = fixture.ScreenManager;
-                    foreach (GameScreen screen in manager.GetScreens())
-                    {
-                        manager.RemoveScreen(screen);
-                    }
-                    if (!GlobalAssets.initialisedExtras)
-                    {
-                        GlobalAssets.LoadExtraContent(fixture.Game.Content);
-                    }
                     GameplayScreen gameplay = new GameplayScreen(-1);
-                    manager.AddScreen(gameplay, PlayerIndex.One);
+                    fixture.ShowAlone(gameplay);
                     SaveComponent.isPlaying = true;
                     AudioManagerClass.bgMusic = true;
                     AudioManagerClass.sfx = true;

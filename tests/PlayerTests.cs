@@ -28,17 +28,8 @@ namespace OCD.Tests
         /// </summary>
         GameplayScreen PlayLevel1()
         {
-            ScreenManager manager = fixture.ScreenManager;
-            foreach (GameScreen screen in manager.GetScreens())
-            {
-                manager.RemoveScreen(screen);
-            }
-            if (!GlobalAssets.initialisedExtras)
-            {
-                GlobalAssets.LoadExtraContent(fixture.Game.Content);
-            }
             GameplayScreen gameplay = new GameplayScreen(0);
-            manager.AddScreen(gameplay, PlayerIndex.One);
+            fixture.ShowAlone(gameplay);
             SaveComponent.isPlaying = true;
             SaveComponent.sleep = false;
             Hold(gameplay, Keys.None, 2.5);

@@ -35,16 +35,8 @@ namespace OCD.Tests
         void CompleteStage1(TimeSpan time)
         {
             ScreenManager manager = fixture.ScreenManager;
-            foreach (GameScreen screen in manager.GetScreens())
-            {
-                manager.RemoveScreen(screen);
-            }
-            if (!GlobalAssets.initialisedExtras)
-            {
-                GlobalAssets.LoadExtraContent(fixture.Game.Content);
-            }
             GameplayScreen gameplay = new GameplayScreen(8);
-            manager.AddScreen(gameplay, PlayerIndex.One);
+            fixture.ShowAlone(gameplay);
             SaveComponent.isPlaying = true;
             Level level = gameplay.level;
             while (level.gems.Count > 0)
