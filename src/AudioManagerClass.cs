@@ -668,7 +668,8 @@ namespace OCD
         }
 
         /// <summary>
-        /// Plays whether or not sfx is on, unlike PlaySound. IsLooped is set after Play starts.
+        /// Plays whether or not sfx is on, unlike PlaySound. IsLooped is set before Play starts,
+        /// since the loop flag is taken when playback starts.
         /// PauseResumeMenuSong finds menu music by this flag.
         /// </summary>
         public static void PlayLoopingSound(string soundName)
@@ -680,8 +681,8 @@ namespace OCD
                     if (audioManager.soundBank.ContainsKey(soundName))
                     {
                         audioManager.soundBank[soundName].Pitch = 0.0f;
-                        audioManager.soundBank[soundName].Play();
                         audioManager.soundBank[soundName].IsLooped = true;
+                        audioManager.soundBank[soundName].Play();
                     }
                 }
                 catch (InstancePlayLimitException e)

@@ -118,7 +118,7 @@ namespace OCD {
 
       // Music starts here only for purchasers; for others Update starts it once switchSong is set
       // and no ad is playing.
-      if (AudioManagerClass.bgMusic && MainActivity.hasPurchased) {
+      if (AudioManagerClass.bgMusic && MainActivity.hasPurchased && !AudioManagerClass.MusicDisabled) {
         MediaPlayer.Volume = 1f;
         MediaPlayer.Play(AudioManagerClass.gameplaySong);
         MediaPlayer.IsRepeating = true;
@@ -136,7 +136,7 @@ namespace OCD {
 
       // Clearing switchSong makes this start the song once per request instead of restarting it
       // every frame.
-      if (!MainActivity.hasPurchased && !SaveComponent.adIsPlaying && AudioManagerClass.bgMusic && SaveComponent.switchSong) {
+      if (!MainActivity.hasPurchased && !SaveComponent.adIsPlaying && AudioManagerClass.bgMusic && SaveComponent.switchSong && !AudioManagerClass.MusicDisabled) {
         MediaPlayer.Volume = 1f;
         MediaPlayer.Play(AudioManagerClass.gameplaySong);
         MediaPlayer.IsRepeating = true;

@@ -108,14 +108,14 @@ namespace OCD {
         /// <summary>
         /// A granted request lets the game's music play. A failed request marks another app's music
         /// as playing. A delayed result leaves both flags unchanged. onStart false also sets
-        /// musicWasChanged so the music can be refreshed.
+        /// AudioManagerClass.restartSong, so its Update turns the game music back on.
         /// </summary>
         public static void RequestAudioResources(bool onStart) {
             AudioFocusRequest requestAudio = audioMan.RequestAudioFocus(focusChangeListener, Stream.Music, AudioFocus.Gain);
             if (requestAudio == AudioFocusRequest.Granted) {
                 isCustomMusicPlaying = false;
                 if (onStart == false) {
-                    musicWasChanged = true;
+                    AudioManagerClass.restartSong = true;
                 }
             }
             else if (requestAudio == AudioFocusRequest.Failed) {
