@@ -25,6 +25,8 @@ namespace OCD
             Components.Add(screenManager);
 
             SaveComponent.Initialize(this);
+            // Signs in now that the saves tell whether the player cancelled sign-in before.
+            helper.Reconnect();
             AudioManagerClass.Initialize(this);
             Accelerometer.Initialize();
 

@@ -38,8 +38,8 @@ namespace OCD
         }
 
         /// <summary>
-        /// Builds the Play Games client and the analytics tracker, then signs in unless the
-        /// player cancelled sign-in before.
+        /// Builds the Play Games client and the analytics tracker. It runs before the saves are
+        /// read, so signing in is left to Reconnect.
         /// </summary>
         public void Initialize()
         {
@@ -48,16 +48,11 @@ namespace OCD
             {
                 tracker = analytics.NewTracker("YOUR_ANALYTICS_TRACKING_ID");
             }
-
-            if (!SaveComponent.loginCancelled)
-            {
-                client.Connect();
-            }
         }
 
         /// <summary>
-        /// Called when the activity starts again: signs back in after Stop, unless the player
-        /// cancelled sign-in.
+        /// Signs in once the game has read the saves, and again when the activity starts after
+        /// Stop, unless the player cancelled sign-in.
         /// </summary>
         public void Reconnect()
         {
