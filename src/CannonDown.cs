@@ -32,6 +32,9 @@ namespace OCD
         // The bullets 
         private Bullet[] bullets;
 
+        // time each bullet has been alive, by bullet index
+        private TimeSpan[] bulletStopWatch = new TimeSpan[10];
+
         // time between bullet shots that is depending on the gameTime
         private float fireTime;
 
@@ -470,9 +473,9 @@ namespace OCD
             {
                 if (b.alive)
                 {
-                    TimeSpan stopWatch = new TimeSpan();
-                    stopWatch += gameTime.ElapsedGameTime;
-                    if (stopWatch >= TimeSpan.FromSeconds(10.0))
+                    int i = Array.IndexOf(bullets, b);
+                    bulletStopWatch[i] += gameTime.ElapsedGameTime;
+                    if (bulletStopWatch[i] >= TimeSpan.FromSeconds(10.0))
                     {
                         b.alive = false;
                     }
@@ -528,6 +531,7 @@ namespace OCD
                 if (!b.alive)
                 {
                     b.alive = true;
+                    bulletStopWatch[Array.IndexOf(bullets, b)] = TimeSpan.Zero;
                     // This centres the bullet on the cannon's X and places it above the cannon's Y
                     // by half a cannon frame plus half a bullet. These are integer halves: with a
                     // 64 pixel frame and an 8 by 8 bullet, it starts at (X - 4, Y - 32 - 4).

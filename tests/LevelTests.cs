@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -79,6 +80,29 @@ namespace OCD.Tests
                 }
                 Assert.All(level.movableTiles, (t, i) => Assert.NotEqual(movers[i], t.Position));
                 Assert.All(level.movableRightTiles, (t, i) => Assert.NotEqual(rightMovers[i], t.Position));
+            });
+        }
+
+        [Fact]
+        public void ACannonWhoseBulletsFallOutOfTheLevelKeepsFiring()
+        {
+            fixture.Run(() =>
+            {
+                SaveComponent.isPlaying = true;
+
+                // Level 22 is 8 tiles of 48 pixels high. A cannon under its floor fires down into
+                // open space, where no tile stops a bullet.
+                Level level = Play(22).level;
+                CannonDown cannon = new CannonDown(level, new Vector2(640, 48 * 9));
+                Bullet[] bullets = (Bullet[])typeof(CannonDown).GetField("bullets", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cannon);
+                TimeSpan total = TimeSpan.Zero;
+                for (int i = 0; i < 30 * 30; i++)
+                {
+                    total += Frame;
+                    cannon.Update(new GameTime(total, Frame));
+                }
+                // A shot every 2 s, each bullet gone 10 s after it was fired.
+                Assert.InRange(bullets.Count(b => b.alive), 1, 6);
             });
         }
 
