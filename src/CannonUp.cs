@@ -27,6 +27,7 @@ namespace OCD
         public Vector2 hitPosition;
 
         Bullet[] bullets;
+        TimeSpan[] bulletLifetimes;
 
         float fireTime;
 
@@ -89,6 +90,7 @@ namespace OCD
             // The pool size caps how many bullets can be in flight at once. At one shot per two
             // seconds, ten covers about twenty seconds of travel.
             bullets = new Bullet[10];
+            bulletLifetimes = new TimeSpan[10];
             for (int i = 0; i < 10; i++)
             {
                 bullets[i] = new Bullet(Level.content.Load<Texture2D>("Tiles/Bullet"));
@@ -357,12 +359,13 @@ namespace OCD
                 hitReset = TimeSpan.Zero;
 
             TimeSpan gameTimeSum;
-            foreach (Bullet b in bullets)
+            for (int i = 0; i < bullets.Length; i++)
             {
+                Bullet b = bullets[i];
                 if (b.alive)
                 {
-                    gameTimeSum = new TimeSpan();
-                    gameTimeSum += gameTime.ElapsedGameTime;
+                    bulletLifetimes[i] += gameTime.ElapsedGameTime;
+                    gameTimeSum = bulletLifetimes[i];
                     if (gameTimeSum >= TimeSpan.FromSeconds(10000.0))
                     {
                         b.alive = false;
@@ -419,6 +422,7 @@ namespace OCD
                 if (!b.alive)
                 {
                     b.alive = true;
+                    bulletLifetimes[Array.IndexOf(bullets, b)] = TimeSpan.Zero;
                     // The bullet is centred horizontally on the cannon position and placed half a
                     // cannon frame above it, less half the bullet's height. This works with an
                     // origin at the bottom centre of the frame.
