@@ -1406,8 +1406,7 @@ namespace OCD
 							}
 							
 							// Index -1 falls in the first bracket as well, so each ten-level block
-							// returns to its own page of level select. Indices 70 to 79 match no
-							// bracket, so no loading screen is opened for them.
+							// returns to its own page of level select.
 							if (levelIndex >= -1 && levelIndex <= 9)
 							{
 								LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(0, true));
@@ -1435,6 +1434,10 @@ namespace OCD
 							else if (levelIndex > 59 && levelIndex <= 69)
 							{
 								LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(6, true));
+							}
+							else if (levelIndex > 69 && levelIndex <= 79)
+							{
+								LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new MainMenuScreen(), new LevelSelectScreen(7, true));
 							}
 
 							// Analytics screen view
