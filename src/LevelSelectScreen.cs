@@ -261,6 +261,7 @@ namespace OCD
             // The renderer was created in LoadContent and belongs to this screen, so it is
             // released here.
             myRenderer.Dispose();
+            screenTarget.Dispose();
             
             base.UnloadContent();
         }
@@ -282,12 +283,13 @@ namespace OCD
             {
                 //Detect the gamepad back button
                 PlayerIndex playerIndex;
-                // The gamepad Back button leaves the screen like the on-screen back button. Unlike
-                // that path, it does not clear SaveComponent.isLevelSelect here.
+                // The gamepad Back button leaves the screen like the on-screen back button. Like
+                // that path, it clears SaveComponent.isLevelSelect here.
                 if (input.IsNewButtonPress(Buttons.Back, ControllingPlayer, out playerIndex))
                 {
                     //Exit it
                     ExitScreen();
+                    SaveComponent.isLevelSelect = false;
 
                     //Track
                     try

@@ -39,6 +39,7 @@ namespace OCD.Tests
                 input.CurrentKeyboardStates[0] = new KeyboardState(Keys.Escape);
                 levelSelect.HandleInput(input);
                 Assert.DoesNotContain(levelSelect, fixture.ScreenManager.GetScreens());
+                Assert.False(SaveComponent.isLevelSelect);
 
                 GraphicsDeviceManager graphics = (GraphicsDeviceManager)fixture.Game.Services.GetService(typeof(IGraphicsDeviceManager));
                 try
