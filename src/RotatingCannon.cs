@@ -38,6 +38,7 @@ namespace OCD {
         Texture2D cannonTexture;
         Texture2D cannonFiring;
         Bullet[] bullets;
+        TimeSpan[] bulletAges = new TimeSpan[10];
         private bool isFiring;
 
         float eyeAngle = MathHelper.PiOver2;
@@ -313,10 +314,10 @@ namespace OCD {
 
             foreach (Bullet bullet in bullets) {
                 if (bullet.alive == true) {
-                    TimeSpan age = new TimeSpan();
-                    age = age += gameTime.ElapsedGameTime;
+                    int index = Array.IndexOf(bullets, bullet);
+                    bulletAges[index] += gameTime.ElapsedGameTime;
 
-                    if (age >= TimeSpan.FromSeconds(10)) {
+                    if (bulletAges[index] >= TimeSpan.FromSeconds(10)) {
                         bullet.alive = false;
                     }
                 }
@@ -375,6 +376,7 @@ namespace OCD {
             foreach (Bullet bullet in bullets) {
                 if (!bullet.alive) {
                     bullet.alive = true;
+                    bulletAges[Array.IndexOf(bullets, bullet)] = TimeSpan.Zero;
                     bullet.position = new Vector2(Position.X - bullet.sprite.Width / 2, Position.Y - bullet.sprite.Height / 2);
                     // 16 px per update along the barrel. This is per frame, not scaled by elapsed
                     // time.
