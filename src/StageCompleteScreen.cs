@@ -879,6 +879,10 @@ namespace OCD
             {
                 LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new GameScreen[] { new MainMenuScreen(), new LevelSelectScreen(6, true) });
             }
+            if (levelIndex == 69)
+            {
+                LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new GameScreen[] { new MainMenuScreen(), new LevelSelectScreen(7, true) });
+            }
         }
 
         public override void HandleInput(InputState input)
