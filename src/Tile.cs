@@ -554,7 +554,7 @@ namespace OCD
 		}
 
 		/// <summary>
-		/// This releases the tile's main physics body. Body.Dispose removes it from its World. The
+		/// This releases the tile's physics bodies. Body.Dispose removes each from its World. The
 		/// outline list is cleared only when a body was present, and the fields themselves are left
 		/// as they are rather than set to null.
 		/// </summary>
@@ -567,6 +567,10 @@ namespace OCD
 				{
 					this.verts.Clear();
 				}
+			}
+			if (this.polygonShape1 != null)
+			{
+				this.polygonShape1.Dispose();
 			}
 		}
 	}
