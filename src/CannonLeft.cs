@@ -30,6 +30,8 @@ namespace OCD
 
         Level level;
         Bullet[] bullets;
+        // time each bullet has been alive, by bullet index
+        TimeSpan[] bulletTimeAlive = new TimeSpan[10];
         float fireTime;
         Vector2 position;
         Rectangle localBounds;
@@ -212,9 +214,9 @@ namespace OCD
             {
                 if (bullet.alive)
                 {
-                    TimeSpan timeAlive = new TimeSpan();
-                    timeAlive = timeAlive + gameTime.ElapsedGameTime;
-                    if (timeAlive >= TimeSpan.FromSeconds(10.0f))
+                    int i = Array.IndexOf(bullets, bullet);
+                    bulletTimeAlive[i] += gameTime.ElapsedGameTime;
+                    if (bulletTimeAlive[i] >= TimeSpan.FromSeconds(10.0f))
                     {
                         bullet.alive = false;
                     }
@@ -271,6 +273,7 @@ namespace OCD
                 if (!bullet.alive)
                 {
                     bullet.alive = true;
+                    bulletTimeAlive[Array.IndexOf(bullets, bullet)] = TimeSpan.Zero;
                     // Spawns the bullet centred on the cannon frame, half a frame above Position.
                     // With a 64x64 frame and a 16x16 bullet this gives (X + 32 - 8, Y - 32 - 8) =
                     // (X + 24, Y - 40).

@@ -26,6 +26,8 @@ namespace OCD
 
         Level level;
         Bullet[] bullets;
+        // time each bullet has been alive, by bullet index
+        TimeSpan[] bulletTicks = new TimeSpan[10];
         float fireTime;
         Animation hitLanded, blank;
         public AnimationPlayer hit;
@@ -394,11 +396,9 @@ namespace OCD
             {
                 if (bullet.alive)
                 {
-                    // ticks starts from zero on every frame and every bullet, then adds only this
-                    // frame's elapsed time.
-                    TimeSpan ticks = new TimeSpan();
-                    ticks += gameTime.ElapsedGameTime;
-                    if (ticks >= TimeSpan.FromSeconds(10))
+                    int i = Array.IndexOf(bullets, bullet);
+                    bulletTicks[i] += gameTime.ElapsedGameTime;
+                    if (bulletTicks[i] >= TimeSpan.FromSeconds(10))
                     {
                         bullet.alive = false;
                     }
@@ -457,6 +457,7 @@ namespace OCD
                 {
                     //start off in a live state
                     bullet.alive = true;
+                    bulletTicks[Array.IndexOf(bullets, bullet)] = TimeSpan.Zero;
                     //position it at the cannon position
                     bullet.position = new Vector2(this.position.X - cannon.FrameWidth / 2 - bullet.sprite.Width / 2,
                         this.position.Y - cannon.FrameHeight / 2 - bullet.sprite.Height / 2);
