@@ -1,4 +1,4 @@
 namespace OCD.ParticleSystems
 {
-    // Level.4.cs imports this namespace; the game's particle effects are built with ProjectMercury.
+    // Level.ParticlesAndTiles.cs imports this namespace; the game's particle effects are built with ProjectMercury.
 }

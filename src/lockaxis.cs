@@ -1,4 +1,4 @@
-// The name is the one Level.7.cs uses.
+// The name is the one Level.PauseStatic.cs uses.
 #pragma warning disable CS8981
 namespace ScreenManagerLibrary
 {
