@@ -358,15 +358,13 @@ namespace OCD
             if (hitReset < TimeSpan.Zero)
                 hitReset = TimeSpan.Zero;
 
-            TimeSpan gameTimeSum;
             for (int i = 0; i < bullets.Length; i++)
             {
                 Bullet b = bullets[i];
                 if (b.alive)
                 {
                     bulletLifetimes[i] += gameTime.ElapsedGameTime;
-                    gameTimeSum = bulletLifetimes[i];
-                    if (gameTimeSum >= TimeSpan.FromSeconds(10000.0))
+                    if (bulletLifetimes[i] >= TimeSpan.FromSeconds(10000.0))
                     {
                         b.alive = false;
                     }
