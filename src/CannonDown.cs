@@ -580,8 +580,8 @@ namespace OCD
                     Rectangle pixelBox = new Rectangle(bulletBound.Center.X - 2, bulletBound.Center.Y - 2, 4, 4);
                     
                     // These convert the pixel box to the range of tile indices it covers. Right
-                    // and bottom edges are exclusive, hence ceiling minus one. With 40 pixel tiles
-                    // and a box from 78 to 82: left = floor(1.95) = 1, right = ceil(2.05) - 1 = 2.
+                    // and bottom edges are exclusive, hence ceiling minus one. With 64 pixel tiles
+                    // and a box from 126 to 130: left = floor(1.97) = 1, right = ceil(2.03) - 1 = 2.
                     int left = (int)Math.Floor((float)pixelBox.Left / Tile.Width);
                     int right = (int)Math.Ceiling(((float)pixelBox.Right / Tile.Width)) - 1;
                     int top = (int)Math.Floor((float)pixelBox.Top / Tile.Height);
