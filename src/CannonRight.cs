@@ -501,13 +501,13 @@ namespace OCD
                     
                     //hit a wall?
                     //test the tiles this rectangle covers in tile space
-                    float left = (float)Math.Floor(spriteBounds.Left / 64f);
+                    float left = (float)Math.Floor((float)spriteBounds.Left / Tile.Width);
                     // Tiles are 64 wide and 48 high. Ceiling minus one turns an exclusive right
                     // edge into the last covered column. For example, Left 130 and Right 134 give
                     // columns 2 through 2.
-                    float right = (float)Math.Ceiling(((float)spriteBounds.Right / 64f)) - 1;
-                    float top = (float)Math.Floor(spriteBounds.Top / 48f);
-                    float bottom = (float)Math.Ceiling(((float)spriteBounds.Bottom / 48f)) - 1;
+                    float right = (float)Math.Ceiling(((float)spriteBounds.Right / Tile.Width)) - 1;
+                    float top = (float)Math.Floor((float)spriteBounds.Top / Tile.Height);
+                    float bottom = (float)Math.Ceiling(((float)spriteBounds.Bottom / Tile.Height)) - 1;
 
                     // For each potentially colliding tile,
                     for (int y = (int)top; y <= (int)bottom; ++y)

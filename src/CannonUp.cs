@@ -472,10 +472,10 @@ namespace OCD
                     // leftTile floor(2.03) = 2 and rightTile ceil(2.09) - 1 = 2. The minus one
                     // keeps an edge that lies exactly on a tile boundary from reaching into the
                     // next tile.
-                    int leftTile = (int)Math.Floor(bounds.Left / 64f);
-                    int rightTile = (int)Math.Ceiling(bounds.Right / 64f) - 1;
-                    int topTile = (int)Math.Floor(bounds.Top / 48f);
-                    int bottomTile = (int)Math.Ceiling(bounds.Bottom / 48f) - 1;
+                    int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
+                    int rightTile = (int)Math.Ceiling((float)bounds.Right / Tile.Width) - 1;
+                    int topTile = (int)Math.Floor((float)bounds.Top / Tile.Height);
+                    int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / Tile.Height) - 1;
                     // Check collisions against impassable tiles.
                     for (int y = topTile; y <= bottomTile; ++y)
                     {

@@ -228,8 +228,8 @@ namespace OCD
             // so the checked column is the one containing the probe. At X=100 facing right, 135/64
             // gives column 2.
             float posx = Position.X + 35 * (int)direction;
-            int tileX = (int)Math.Floor(posx / 64f) - (int)direction;
-            int tileY = (int)Math.Floor(Position.Y / 48f);
+            int tileX = (int)Math.Floor(posx / Tile.Width) - (int)direction;
+            int tileY = (int)Math.Floor(Position.Y / Tile.Height);
             // While waiting, the enemy does not move. With a 0.01 s wait, one update at 60 per
             // second is enough to turn.
             if (waitTime > 0)

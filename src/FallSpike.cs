@@ -194,10 +194,10 @@ namespace OCD
 
             // Calculate tile position based off the left and right.
             Rectangle bounds = BoundingRectangle;
-            int leftTile = (int)Math.Floor((float)bounds.Left / 64);
-            int rightTile = (int)Math.Ceiling((float)bounds.Right / 64) - 1;
-            int topTile = (int)Math.Floor((float)bounds.Top / 48);
-            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / 48) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
+            int rightTile = (int)Math.Ceiling((float)bounds.Right / Tile.Width) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / Tile.Height);
+            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / Tile.Height) - 1;
 
             // Edge facing the way of travel: bottom edge while falling, top edge while rising.
             // With Y at 100 falling, 100 + 24 = 124.
@@ -205,8 +205,8 @@ namespace OCD
             // The direction is taken away here and added back in the collision checks below, so
             // the tile tested is the one holding the leading edge: 124 / 48 floors to 2, 2 - 1 + 1
             // = 2.
-            int TileY = (int)Math.Floor((float)Yvalue / 48) - (int)direction;
-            int TileX = (int)Math.Floor((float)Position.X / 64);
+            int TileY = (int)Math.Floor((float)Yvalue / Tile.Height) - (int)direction;
+            int TileX = (int)Math.Floor((float)Position.X / Tile.Width);
 
             // Fires only while the spike is at rest above and the player is alive, so a dead body
             // lying below never sets it off again.

@@ -207,17 +207,17 @@ namespace OCD
 
             // Calculate tile position based off the left and right.
             Rectangle bounds = BoundingRectangle;
-            int leftTile = (int)Math.Floor((float)bounds.Left / 64);
-            int rightTile = (int)Math.Ceiling((float)bounds.Right / 64) - 1;
-            int topTile = (int)Math.Floor((float)bounds.Top / 48);
-            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / 48) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
+            int rightTile = (int)Math.Ceiling((float)bounds.Right / Tile.Width) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / Tile.Height);
+            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / Tile.Height) - 1;
 
             // Leading edge, 48 pixels above or below the centre depending on direction.
             float Yvalue = Position.Y + (texture.Height / 2) * (int)direction;
             // With Y at 100 falling: 148 / 48 floors to 3, minus 1 gives 2, and the test adds 1
             // back to check tile 3.
-            int TileY = (int)Math.Floor((float)Yvalue / 48) - (int)direction;
-            int TileX = (int)Math.Floor((float)Position.X / 64);
+            int TileY = (int)Math.Floor((float)Yvalue / Tile.Height) - (int)direction;
+            int TileX = (int)Math.Floor((float)Position.X / Tile.Width);
 
             if (!isFaulty)
             {

@@ -55,15 +55,15 @@ namespace OCD
                 var particleRect = particle.boundingBox;
 
                 // Figure out what tile the particle is overlapping
-                int leftTile = (int)Math.Floor((float)particleRect.Left / 64);
+                int leftTile = (int)Math.Floor((float)particleRect.Left / Tile.Width);
                 // Tile columns are 64 px wide and rows 48 px tall. Right and Bottom are exclusive
                 // edges, hence Ceiling minus one. A box from x 130 to 140 covers column 2 only,
                 // and one ending exactly at 128 stays in column 1 instead of reaching column 2.
-                int rightTile = (int)Math.Ceiling((float)particleRect.Right / 64) - 1;
+                int rightTile = (int)Math.Ceiling((float)particleRect.Right / Tile.Width) - 1;
                 // For example, Top 50 and Bottom 96 give rows floor(50/48) = 1 to ceil(96/48) - 1
                 // = 1.
-                int topTile = (int)Math.Floor((float)particleRect.Top / 48);
-                int bottomTile = (int)Math.Ceiling((float)particleRect.Bottom / 48) - 1;
+                int topTile = (int)Math.Floor((float)particleRect.Top / Tile.Height);
+                int bottomTile = (int)Math.Ceiling((float)particleRect.Bottom / Tile.Height) - 1;
 
                 // All three saw-wall lists get the same response. A particle overlapping several
                 // walls is moved once for each overlap.
@@ -937,7 +937,7 @@ namespace OCD
                 // Height is in tiles, and multiplying by the 48 px row height gives the level's
                 // bottom edge in pixels (Height 15 gives 720). A tile is dropped once its top
                 // reaches that edge.
-                if (fallingTiles[i].BoundingRectangle.Top >= Height * 48)
+                if (fallingTiles[i].BoundingRectangle.Top >= Height * Tile.Height)
                 {
                     // Decrementing i after RemoveAt stops the next tile, which shifts into slot i,
                     // from being skipped.
@@ -952,7 +952,7 @@ namespace OCD
             {
                 fallingTilesLarge[i].Update(gameTime);
 
-                if (fallingTilesLarge[i].BoundingRectangle.Top >= Height * 48)
+                if (fallingTilesLarge[i].BoundingRectangle.Top >= Height * Tile.Height)
                 {
                     // Decrementing i keeps the shifted-in tile from being skipped.
                     this.fallingTilesLarge.RemoveAt(i--);

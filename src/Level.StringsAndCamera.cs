@@ -116,8 +116,8 @@ namespace OCD {
                 }
             }
 
-            float maxCameraPositionX = 64 * Width - viewSize.X;
-            float maxCameraPositionY = 48 * Height - viewSize.Y;
+            float maxCameraPositionX = Tile.Width * Width - viewSize.X;
+            float maxCameraPositionY = Tile.Height * Height - viewSize.Y;
             if (initialScroll) {
                 cameraPositionXAxis = MathHelper.Clamp(cameraPositionXAxis + cameraMovementX, 0.0f, maxCameraPositionX);
                 cameraPositionYAxis = MathHelper.Clamp(cameraPositionYAxis + cameraMovementY, 0.0f, maxCameraPositionY);
@@ -129,11 +129,11 @@ namespace OCD {
                 cameraPositionYAxis = (int)MathHelper.Clamp((int)cameraPosition.Y, 0.0f, maxCameraPositionY);
             }
 
-            screenLeft = (int)Math.Floor(cameraPositionXAxis / 64f);
+            screenLeft = (int)Math.Floor(cameraPositionXAxis / Tile.Width);
             screenRight = screenLeft + 20;
             screenRight = Math.Min(screenRight, Width - 1);
 
-            screenTop = (int)Math.Floor(cameraPositionYAxis / 48f);
+            screenTop = (int)Math.Floor(cameraPositionYAxis / Tile.Height);
             screenBottom = screenTop + 16;
             screenBottom = Math.Min(screenBottom, Height - 1);
         }

@@ -125,7 +125,7 @@ namespace OCD
         {
             // Tiles are 64 pixels wide and 48 high in world space, so tile (3, 2) covers x 192 to
             // 255 and y 96 to 143. The fall-off check in Update uses the same 48.
-            return new Rectangle(x * 64, y * 48, 64, 48);
+            return new Rectangle(x * Tile.Width, y * Tile.Height, Tile.Width, Tile.Height);
         }
 
         /// <summary>
@@ -687,7 +687,7 @@ namespace OCD
 			        // The level bottom in pixels is Height * 48. A 20-row level kills the player
 			        // once the top of his bounding rectangle reaches y = 960, so he has to drop
 			        // fully below the grid first.
-			        if (Player.BoundingRectangle.Top >= Height * 48)
+			        if (Player.BoundingRectangle.Top >= Height * Tile.Height)
                         OnPlayerKilled(Vector2.Zero, 0);
                 }
 

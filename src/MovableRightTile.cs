@@ -90,10 +90,10 @@ namespace OCD
             // leading edge of the tile
             float topTile = Position.X + (localBounds.Width / 2 * (int)direction);
             // columnIndex of tile
-            int columnIndex = (int)Math.Floor(topTile / 64f) - (int)direction;
+            int columnIndex = (int)Math.Floor(topTile / Tile.Width) - (int)direction;
 
             // row of the tile
-            int rowIndex = (int)Math.Floor(Position.Y / 48f);
+            int rowIndex = (int)Math.Floor(Position.Y / Tile.Height);
 
             if (waitTime > 0)
             {

@@ -136,8 +136,8 @@ namespace OCD
                     // Subtracting the step here and adding it back below means the tile tested is
                     // the one holding the probe point 5 px ahead. With Y = 100 and a step of +1,
                     // yVal = 105 and row 2 is tested.
-                    int y = ((int)Math.Floor(yVal / 48f)) - (int)direction;
-                    int x = (int)Math.Floor(Position.X / 64f);
+                    int y = ((int)Math.Floor(yVal / Tile.Height)) - (int)direction;
+                    int x = (int)Math.Floor(Position.X / Tile.Width);
 
                     if (Level.GetCollision(x, y + (int)direction) == TileCollision.Impassable || level.GetCollision(x, y + (int)direction) == TileCollision.Reaction)
                     {

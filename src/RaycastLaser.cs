@@ -416,8 +416,8 @@ namespace OCD
             // 64 x 48. For example, X = 100 moving right gives x = 135, floor(135/64) = 2, tileX =
             // 1, and the probe reads tile 2.
             float x = (Position.X + (35 * (int)direction));
-            int tileX = (int)Math.Floor(x / 64f) - (int)direction;
-            int tileY = (int)Math.Floor(Position.Y / 48f);
+            int tileX = (int)Math.Floor(x / Tile.Width) - (int)direction;
+            int tileY = (int)Math.Floor(Position.Y / Tile.Height);
 
             // Impassable, Platform and Reaction tiles all reverse the emitter. On a frame where it
             // reverses, it does not move.
@@ -480,8 +480,8 @@ namespace OCD
             // Y = 100 moving down (+1) gives y = 124, floor(124/48) = 2, tileY = 1, and the probe
             // reads tile 2.
             float y = (pointA.Y + (24 * (int)direction));
-            int tileY = (int)Math.Floor(y / 48f) - (int)direction;
-            int tileX = (int)Math.Floor(pointA.X / 64f);
+            int tileY = (int)Math.Floor(y / Tile.Height) - (int)direction;
+            int tileX = (int)Math.Floor(pointA.X / Tile.Width);
 
             if (Level.GetCollision(tileX, tileY + (int)direction) == TileCollision.Impassable ||
                 Level.GetCollision(tileX, tileY + (int)direction) == TileCollision.Platform ||

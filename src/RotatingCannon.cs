@@ -408,12 +408,12 @@ namespace OCD {
                     // wide and 48 px tall. A centre x of 130 gives left 128 and right 132, so
                     // leftTile = 2 and rightTile = ceil(2.0625) - 1 = 2.
                     Rectangle bulletMiniRectangle = new Rectangle(bulletRectangle.Center.X - (2), bulletRectangle.Center.Y - (2), 4, 4);
-                    int leftTile = (int)Math.Floor(bulletMiniRectangle.Left / 64f);
+                    int leftTile = (int)Math.Floor((float)bulletMiniRectangle.Left / Tile.Width);
                     // The -1 with Ceiling keeps a right edge that lands exactly on a tile boundary
                     // out of the next tile. An edge of 128 gives tile 1, not 2.
-                    int rightTile = (int)Math.Ceiling((bulletMiniRectangle.Right / 64f)) - 1;
-                    int topTile = (int)Math.Floor(bulletMiniRectangle.Top / 48f);
-                    int bottomTile = (int)Math.Ceiling((bulletMiniRectangle.Bottom / 48f)) - 1;
+                    int rightTile = (int)Math.Ceiling(((float)bulletMiniRectangle.Right / Tile.Width)) - 1;
+                    int topTile = (int)Math.Floor((float)bulletMiniRectangle.Top / Tile.Height);
+                    int bottomTile = (int)Math.Ceiling(((float)bulletMiniRectangle.Bottom / Tile.Height)) - 1;
 
                     // For each potentially colliding tile,
                     for (int y = topTile; y <= bottomTile; ++y) {
