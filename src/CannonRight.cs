@@ -191,7 +191,7 @@ namespace OCD
                     Roll = new Range(-1.471f, 1.471f),
                 },
                 ParticleTextureAssetPath = "Particle004",
-                BlendMode = EmitterBlendMode.Additive,
+                BlendMode = EmitterBlendMode.Add,
 
                 Radius = 1,
                 Radiate = true,
@@ -235,7 +235,7 @@ namespace OCD
                     Roll = new Range(0, 0),
                 },
                 ParticleTextureAssetPath = "Particle005",
-                BlendMode = EmitterBlendMode.Additive,
+                BlendMode = EmitterBlendMode.Add,
 
                 Modifiers = 
                 {
@@ -274,7 +274,7 @@ namespace OCD
                     Roll = new Range(0, 0),
                 },
                 ParticleTextureAssetPath = "Particle005",
-                BlendMode = EmitterBlendMode.Additive,
+                BlendMode = EmitterBlendMode.Add,
 
                 Modifiers = 
                 {

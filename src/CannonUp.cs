@@ -171,7 +171,7 @@ namespace OCD
             sphereEmitter1.ReleaseScale = new Range(8.0f, 16.0f);
             sphereEmitter1.ReleaseRotation = new RotationRange() { Pitch = new Range(0.0f, 0.0f), Yaw = new Range(0.0f, 0.0f), Roll = new Range(-1.471f, 1.471f) };
             sphereEmitter1.ParticleTextureAssetPath = @"Particle004";
-            sphereEmitter1.BlendMode = EmitterBlendMode.Additive;
+            sphereEmitter1.BlendMode = EmitterBlendMode.Add;
             sphereEmitter1.Radius = 1.0f;
             sphereEmitter1.Radiate = true;
             sphereEmitter1.Shell = true;
@@ -210,7 +210,7 @@ namespace OCD
             pointEmitter2.ReleaseScale = new Range(3.0f, 7.0f);
             pointEmitter2.ReleaseRotation = new RotationRange() { Pitch = new Range(0.0f, 0.0f), Yaw = new Range(0.0f, 0.0f), Roll = new Range(0.0f, 0.0f) };
             pointEmitter2.ParticleTextureAssetPath = @"Particle005";
-            pointEmitter2.BlendMode = EmitterBlendMode.Additive;
+            pointEmitter2.BlendMode = EmitterBlendMode.Add;
 
             OpacityInterpolator2 opacityInterpolator23 = new OpacityInterpolator2();
             opacityInterpolator23.InitialOpacity = 1.0f;
@@ -237,7 +237,7 @@ namespace OCD
             ExplosionFlash.ReleaseScale = new Range(96.0f, 96.0f);
             ExplosionFlash.ReleaseRotation = new RotationRange() { Pitch = new Range(0.0f, 0.0f), Yaw = new Range(0.0f, 0.0f), Roll = new Range(0.0f, 0.0f) };
             ExplosionFlash.ParticleTextureAssetPath = @"Particle005";
-            ExplosionFlash.BlendMode = EmitterBlendMode.Additive;
+            ExplosionFlash.BlendMode = EmitterBlendMode.Add;
 
             OpacityInterpolator2 ExplosionFlashOpacity = new OpacityInterpolator2();
             ExplosionFlashOpacity.InitialOpacity = 1.0f;

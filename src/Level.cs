@@ -366,7 +366,7 @@ namespace OCD
                     Yaw = new Range(0f, 0f),
                     Roll = new Range(0f, 0f)
                 },
-                BlendMode = EmitterBlendMode.Subtractive,
+                BlendMode = EmitterBlendMode.Subtract,
                 Radius = 10,
                 Radiate = true,
                 Shell = true

@@ -199,7 +199,7 @@ namespace OCD
                     Yaw = new Range(0, 0),
                     Roll = new Range(0, 0)
                 },
-                BlendMode = EmitterBlendMode.Additive,
+                BlendMode = EmitterBlendMode.Add,
             };
             //Modifier to interpolate the colour from red to pink
             ColourInterpolator2 basecol = new ColourInterpolator2();

@@ -177,7 +177,7 @@ namespace OCD {
                 ReleaseScale = new Range(8f, 16f),
                 ReleaseRotation = new RotationRange() { Pitch = new Range(0, 0), Yaw = new Range(0, 0), Roll = new Range(-1.471f, 1.471f) },
                 ParticleTextureAssetPath = "Particle004",
-                BlendMode = EmitterBlendMode.Additive,
+                BlendMode = EmitterBlendMode.Add,
                 Radius = 1f,
                 Radiate = true,
                 Shell = true,
@@ -205,7 +205,7 @@ namespace OCD {
                 ReleaseScale = new Range(3f, 7f),
                 ReleaseRotation = new RotationRange() { Pitch = new Range(0, 0), Yaw = new Range(0, 0), Roll = new Range(0, 0) },
                 ParticleTextureAssetPath = "Particle005",
-                BlendMode = EmitterBlendMode.Additive,
+                BlendMode = EmitterBlendMode.Add,
                 Modifiers = { 
                     new OpacityInterpolator2 { InitialOpacity = 1f, FinalOpacity = 0f},
                     new DampingModifier {DampingCoefficient = 2},
@@ -227,7 +227,7 @@ namespace OCD {
                 ReleaseScale = new Range(96f, 96f),
                 ReleaseRotation = new RotationRange() { Pitch = new Range(0, 0), Yaw = new Range(0, 0), Roll = new Range(0, 0) },
                 ParticleTextureAssetPath = "Particle005",
-                BlendMode = EmitterBlendMode.Additive,
+                BlendMode = EmitterBlendMode.Add,
                 Modifiers = { 
                     new OpacityInterpolator2 { InitialOpacity = 1f, FinalOpacity = 0f}
                 },

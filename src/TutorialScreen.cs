@@ -187,7 +187,7 @@ namespace OCD
                Yaw = new Range(0, 0),
                Roll = new Range(0, 0)
             },
-            BlendMode = EmitterBlendMode.Additive,
+            BlendMode = EmitterBlendMode.Add,
             Radius = 5f,
             Radiate = true,
             Shell = true
@@ -229,7 +229,7 @@ namespace OCD
                Yaw = new Range(0, 0),
                Roll = new Range(0, 0)
             },
-            BlendMode = EmitterBlendMode.Additive,
+            BlendMode = EmitterBlendMode.Add,
             Radius = 5f,
             Radiate = true,
             Shell = true

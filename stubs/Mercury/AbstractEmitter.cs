@@ -12,9 +12,8 @@ namespace ProjectMercury
     public enum EmitterBlendMode
     {
         Alpha,
-        Additive,
         Add,
-        Subtractive
+        Subtract
     }
 }
 

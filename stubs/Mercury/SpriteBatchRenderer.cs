@@ -61,10 +61,10 @@ namespace ProjectMercury.Renderers
                 }
                 Vector2 origin = new Vector2(texture.Width / 2f, texture.Height / 2f);
 
-                // Textures are premultiplied, so the tint is too. Subtractive is drawn as alpha:
+                // Textures are premultiplied, so the tint is too. Subtract is drawn as alpha:
                 // the only subtractive emitter, the blood, draws into a cleared target that the
                 // game then alpha-tests, and subtracting from nothing would leave nothing there.
-                BlendState blend = emitter.BlendMode == EmitterBlendMode.Add || emitter.BlendMode == EmitterBlendMode.Additive
+                BlendState blend = emitter.BlendMode == EmitterBlendMode.Add
                     ? additive : BlendState.AlphaBlend;
                 SpriteBatch.Begin(SpriteSortMode.Deferred, blend, null, null, null, null, Transformation);
                 isBatching = true;
