@@ -254,10 +254,10 @@ namespace OCD
                 try
                 {
                     // Pitch 0 is the unshifted rate on the -1 to 1 scale.
-                    SoundEffectInstance sfx = sound.CreateInstance();
-                    sfx.Pitch = 0.0f;
-                    sfx.Play();
-                    Sounds.Enqueue(sfx);
+                    SoundEffectInstance instance = sound.CreateInstance();
+                    instance.Pitch = 0.0f;
+                    instance.Play();
+                    Sounds.Enqueue(instance);
                 }
                 catch (InstancePlayLimitException e)
                 {
@@ -278,10 +278,10 @@ namespace OCD
             {
                 try
                 {
-                    SoundEffectInstance sfx = sound.CreateInstance();
-                    sfx.Pitch = pitch;
-                    sfx.Play();
-                    Sounds.Enqueue(sfx);
+                    SoundEffectInstance instance = sound.CreateInstance();
+                    instance.Pitch = pitch;
+                    instance.Play();
+                    Sounds.Enqueue(instance);
                 }
                 catch (InstancePlayLimitException e)
                 {
@@ -858,7 +858,6 @@ namespace OCD
         {
             AlertDialog.Builder builder = new AlertDialog.Builder(Game.Activity);
             TextView message = new TextView(Game.Activity);
-            message = new TextView(Game.Activity);
             message.Text = "Stop your music and play game music?";
             message.Gravity = GravityFlags.Center;
             message.SetPadding(20, 25, 20, 25);

@@ -150,27 +150,27 @@ namespace OCD
             // Each emitter needs its texture set and Initialise called before the effect is
             // triggered. Names are matched exactly against the Name values set above, so renaming
             // an emitter without changing it here leaves it uninitialised.
-            foreach (AbstractEmitter icd in explosionEffect.Emitters)
+            foreach (AbstractEmitter particleEmitter in explosionEffect.Emitters)
             {
-                if (icd.Name == "SmokeTrail")
+                if (particleEmitter.Name == "SmokeTrail")
                 {
-                    icd.ParticleTexture = level.content.Load<Texture2D>("Cloud001");
-                    icd.Initialise();
+                    particleEmitter.ParticleTexture = level.content.Load<Texture2D>("Cloud001");
+                    particleEmitter.Initialise();
                 }
-                if (icd.Name == "Flames")
+                if (particleEmitter.Name == "Flames")
                 {
-                    icd.ParticleTexture = level.content.Load<Texture2D>("Particle004");
-                    icd.Initialise();
+                    particleEmitter.ParticleTexture = level.content.Load<Texture2D>("Particle004");
+                    particleEmitter.Initialise();
                 }
-                if (icd.Name == "Sparks")
+                if (particleEmitter.Name == "Sparks")
                 {
-                    icd.ParticleTexture = level.content.Load<Texture2D>("Particle005");
-                    icd.Initialise();
+                    particleEmitter.ParticleTexture = level.content.Load<Texture2D>("Particle005");
+                    particleEmitter.Initialise();
                 }
-                if (icd.Name == "Flash")
+                if (particleEmitter.Name == "Flash")
                 {
-                    icd.ParticleTexture = level.content.Load<Texture2D>("Particle005");
-                    icd.Initialise();
+                    particleEmitter.ParticleTexture = level.content.Load<Texture2D>("Particle005");
+                    particleEmitter.Initialise();
                 }
             }
 
@@ -187,12 +187,12 @@ namespace OCD
             { sparkEffect.Emitters.Add(sparkEmitter); }
 
             // Same texture and initialise step for the impact spark emitter.
-            foreach (AbstractEmitter icd in sparkEffect.Emitters)
+            foreach (AbstractEmitter particleEmitter in sparkEffect.Emitters)
             {
-                if (icd.Name == "Sparks")
+                if (particleEmitter.Name == "Sparks")
                 {
-                    icd.ParticleTexture = level.content.Load<Texture2D>("Particle006");
-                    icd.Initialise();
+                    particleEmitter.ParticleTexture = level.content.Load<Texture2D>("Particle006");
+                    particleEmitter.Initialise();
                 }
             }
         }
@@ -309,8 +309,8 @@ namespace OCD
                     // Only a 4x4 box around the bullet's centre is tested against tiles, so the
                     // bullet stops when its middle reaches a wall rather than its edge.
                     Rectangle headBounds = new Rectangle(bulletRectangle.Center.X - 2, bulletRectangle.Center.Y - 2, 4, 4);
-                    // Tile indices covering the 4x4 head box. With a tile width of 40 and a box
-                    // spanning x 78 to 82, left = floor(1.95) = 1 and right = ceil(2.05) - 1 = 2,
+                    // Tile indices covering the 4x4 head box. With 64-pixel tiles and a box
+                    // spanning x 126 to 130, left = floor(1.97) = 1 and right = ceil(2.03) - 1 = 2,
                     // so both tiles are tested. The -1 stops a box that ends exactly on a tile
                     // edge from reaching into the next tile.
                     int leftTile = (int)Math.Floor((float)headBounds.Left / Tile.Width);

@@ -220,8 +220,8 @@ namespace OCD
 							try
 							{
 								Android.Net.Uri uri = Android.Net.Uri.Parse("market://search?q=pub:Sample+Game+Studio");
-							Intent reportFlagItent = new Intent(Intent.ActionView, uri);
-							Game.Activity.StartActivity(reportFlagItent);
+							Intent storeIntent = new Intent(Intent.ActionView, uri);
+							Game.Activity.StartActivity(storeIntent);
 
 								// The event is sent only after a successful market launch. If the
 								// tracker is null, the failure drops into the web fallback and the
@@ -233,8 +233,8 @@ namespace OCD
 							try
 							{
 								Android.Net.Uri uri = Android.Net.Uri.Parse("http://play.google.com/store/search?q=pub:Sample+Game+Studio");
-								Intent reportFlagItent = new Intent(Intent.ActionView, uri);
-								Game.Activity.StartActivity(reportFlagItent);
+								Intent storeIntent = new Intent(Intent.ActionView, uri);
+								Game.Activity.StartActivity(storeIntent);
 							}
 							catch
 							{ 
@@ -244,7 +244,7 @@ namespace OCD
 
 							TextView message = new TextView(Game.Activity);
 							message.Text = "Ooops, the store page couldn't be opened!";
-							builder.SetPositiveButton ("OK", CancelClicked);
+							builder.SetPositiveButton ("OK", OkClicked);
 
 							message.Gravity = Android.Views.GravityFlags.Center; 
 							message.SetPadding(20, 25, 20, 25); 
@@ -273,7 +273,7 @@ namespace OCD
 		/// <summary>
 		/// The OK button only needs to close the dialog, which Android does by itself.
 		/// </summary>
-		private void CancelClicked(object sender, DialogClickEventArgs e)
+		private void OkClicked(object sender, DialogClickEventArgs e)
 		{
 
 

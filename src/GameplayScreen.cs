@@ -611,7 +611,7 @@ namespace OCD
 			jumpEffectRight = new ParticleEffect();
 			jumpEffectLeft = new ParticleEffect();
 
-			PointEmitter jumpRightEmitter = new PointEmitter
+			PointEmitter jumpLeftEmitter = new PointEmitter
 			{
 				Name = "Basic Emitter",
 				Budget = 250,
@@ -636,7 +636,7 @@ namespace OCD
 				BlendMode = EmitterBlendMode.Alpha
 			};
 
-			PointEmitter jumpLeftEmitter = new PointEmitter
+			PointEmitter jumpRightEmitter = new PointEmitter
 			{
 				Name = "Basic Emitter",
 				Budget = 250,
@@ -669,8 +669,8 @@ namespace OCD
 			
 			// The same modifier instances are shared by both jump emitters, so a change to one
 			// affects both.
-			jumpRightEmitter.Modifiers.Add(scaleInterpolat);
 			jumpLeftEmitter.Modifiers.Add(scaleInterpolat);
+			jumpRightEmitter.Modifiers.Add(scaleInterpolat);
 
 			OpacityInterpolator3 opacityInterpolat = new OpacityInterpolator3
 			{
@@ -679,28 +679,28 @@ namespace OCD
 				MedianOpacity = 0.1f,
 				FinalOpacity = 0f
 			};
-			jumpRightEmitter.Modifiers.Add(opacityInterpolat);
 			jumpLeftEmitter.Modifiers.Add(opacityInterpolat);
+			jumpRightEmitter.Modifiers.Add(opacityInterpolat);
 
-			LinearGravityModifier gravityR = new LinearGravityModifier
+			LinearGravityModifier gravityL = new LinearGravityModifier
 			{
 				GravityVector = new Vector3(-10, 0, 0),
 				Strength = 6
 			};
 			
-			jumpRightEmitter.Modifiers.Add(gravityR);
+			jumpLeftEmitter.Modifiers.Add(gravityL);
 			
-			LinearGravityModifier gravityL = new LinearGravityModifier
+			LinearGravityModifier gravityR = new LinearGravityModifier
 			{
 				GravityVector = new Vector3(10, 0, 0),
 				Strength = 6
 			};
-			jumpLeftEmitter.Modifiers.Add(gravityL);
+			jumpRightEmitter.Modifiers.Add(gravityR);
 			
-			// jumpEffectLeft holds jumpRightEmitter, whose gravity pulls toward negative x.
+			// jumpEffectLeft holds jumpLeftEmitter, whose gravity pulls toward negative x.
 			// jumpEffectRight holds the emitter pulled toward positive x.
-			jumpEffectLeft.Emitters.Add(jumpRightEmitter);
-			jumpEffectRight.Emitters.Add(jumpLeftEmitter);
+			jumpEffectLeft.Emitters.Add(jumpLeftEmitter);
+			jumpEffectRight.Emitters.Add(jumpRightEmitter);
 
 			foreach (AbstractEmitter emit in jumpEffectLeft.Emitters)
 			{
@@ -1135,8 +1135,8 @@ namespace OCD
 				{
 					// Touch positions are mapped from device pixels into the 1280×768 virtual
 					// screen, so they can be tested against the menu rectangles.
-					Vector2 vector1 = Vector2.Transform(touchCollection[0].Position - ScreenManager.InputTranslate, ScreenManager.InputScale);
-					Point touchPoint = new Point((int)vector1.X, (int)vector1.Y);
+					Vector2 touchPosition = Vector2.Transform(touchCollection[0].Position - ScreenManager.InputTranslate, ScreenManager.InputScale);
+					Point touchPoint = new Point((int)touchPosition.X, (int)touchPosition.Y);
 					
 					if (!pauseScreen.exitBoxActive && !pauseScreen.sensitivityActive && !pauseScreen.calibrationActive)
 					{

@@ -354,7 +354,7 @@ namespace OCD
             float amountToAdd = (float)gameTime.ElapsedGameTime.TotalMilliseconds / 4;
             // The flash fades by 2 per second, about 0.033 per 16.7 ms frame, down to a floor of
             // 0.10.
-            float sameFlashAmount = (float)gameTime.ElapsedGameTime.TotalMilliseconds / 500;
+            float flashFadeAmount = (float)gameTime.ElapsedGameTime.TotalMilliseconds / 500;
             if (staticHeight > 150)
             {
                 staticHeight -= amountToAdd;
@@ -370,7 +370,7 @@ namespace OCD
 
             if (flashBrightness > 0.10f)
             {
-                flashBrightness -= sameFlashAmount;
+                flashBrightness -= flashFadeAmount;
             }
             else
             {

@@ -293,7 +293,7 @@ namespace OCD
         /// <param name="fileStream">
         /// A stream containing the tile data.
         /// </param>
-        public Level(Stream fileStream, Stream fileStream1, int levelIndex, ScreenManager screenManager, World world, ParticleEffect coinBlingEffect, ParticleEffect lightSparks, ParticleEffect sparkEffect, ParticleEffect baseSpark, ParticleEffect baseSparkFast, ParticleEffect playerEffect, ParticleEffect jumpEffectLeft, ParticleEffect jumpEffectRight, System.Collections.Generic.List<ParticleEffect> bloodSplats)
+        public Level(Stream fileStream, Stream backgroundStream, int levelIndex, ScreenManager screenManager, World world, ParticleEffect coinBlingEffect, ParticleEffect lightSparks, ParticleEffect sparkEffect, ParticleEffect baseSpark, ParticleEffect baseSparkFast, ParticleEffect playerEffect, ParticleEffect jumpEffectLeft, ParticleEffect jumpEffectRight, System.Collections.Generic.List<ParticleEffect> bloodSplats)
         {
             this.screenManager = screenManager;
             this.world = world;
@@ -324,7 +324,7 @@ namespace OCD
             // Tile data comes from the first stream and background data from the second. Swapping
             // the two streams swaps the layers.
             LoadTiles(fileStream);
-            LoadBackground(fileStream1);
+            LoadBackground(backgroundStream);
 
             this.coinBlingEffect = coinBlingEffect;
             this.lightSparks = lightSparks;

@@ -88,9 +88,9 @@ namespace OCD
             float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             // leading edge of the tile
-            float topTile = Position.X + (localBounds.Width / 2 * (int)direction);
+            float leadingEdgeX = Position.X + (localBounds.Width / 2 * (int)direction);
             // columnIndex of tile
-            int columnIndex = (int)Math.Floor(topTile / Tile.Width) - (int)direction;
+            int columnIndex = (int)Math.Floor(leadingEdgeX / Tile.Width) - (int)direction;
 
             // row of the tile
             int rowIndex = (int)Math.Floor(Position.Y / Tile.Height);

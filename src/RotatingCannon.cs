@@ -26,11 +26,11 @@ namespace OCD {
         /// turns at half the eye's rate, so the eye visibly leads the barrel.
         /// </summary>
         const float cannonTurnSpeed = 0.025f;
-        const float cameraTurnSpeed = 0.05f;
+        const float eyeTurnSpeed = 0.05f;
         
         Animation hitLanded;
         Animation blank;
-        public AnimationPlayer sprite;
+        public AnimationPlayer hit;
         public TimeSpan hitReset;
 
         Texture2D eye;
@@ -46,28 +46,28 @@ namespace OCD {
         float spawnTime;
 
         Vector2 Origin = new Vector2();
-        float cameraAngle = MathHelper.PiOver2;
+        float barrelAngle = MathHelper.PiOver2;
 
         Vector2 position;
         Rectangle localBounds;
 
         Level level;
 
-        Vector2 hit;
+        Vector2 hitPosition;
 
         ParticleEffect explosionEffect;
         ParticleEffect sparkEffect;
         Vector3 smokeDirection = new Vector3(0, 0, 0);
-        LinearGravityModifier lgm;
-        LinearGravityModifier lgm1;
-        LinearGravityModifier lgm2;
+        LinearGravityModifier smokeGravity;
+        LinearGravityModifier flameGravity;
+        LinearGravityModifier sparkGravity;
 
         public RotatingCannon(Level level, Vector2 position) {
             this.level = level;
             this.position = position;
             // Starting at 0.05 means the first shot comes 0.05 s after the spawn delay runs out,
             // instead of a full one-second cycle later.
-            this.fireTime = cameraTurnSpeed;
+            this.fireTime = 0.05f;
             // Seconds before the turret starts its firing cycle.
             this.spawnTime = 3f;
             this.isFiring = false;
@@ -95,7 +95,7 @@ namespace OCD {
         }
 
         public Vector2 Hit {
-            get { return hit; }
+            get { return hitPosition; }
         }
 
         public void LoadContent() {
@@ -107,7 +107,7 @@ namespace OCD {
 
             hitLanded = new Animation(Level.content.Load<Texture2D>("Tiles/Hit"), 0.1f, false, 5);
             blank = new Animation(Level.content.Load<Texture2D>("Sprites/Player/Blank"), 0.1f, false, 1);
-            sprite.PlayAnimation(blank);
+            hit.PlayAnimation(blank);
 
             // A scale of 1.0 makes localBounds cover the whole texture, so left and top both come
             // out as 0.
@@ -162,8 +162,8 @@ namespace OCD {
             };
             // The gravity vector is zero until the first shot. Update then points it along the
             // barrel so the smoke and flames drift away from the muzzle.
-            lgm = new LinearGravityModifier(){GravityVector = smokeDirection, Strength = 16 * 1.875f};
-            emitter0.Modifiers.Add(lgm);
+            smokeGravity = new LinearGravityModifier(){GravityVector = smokeDirection, Strength = 16 * 1.875f};
+            emitter0.Modifiers.Add(smokeGravity);
 
             SphereEmitter emitter1 = new SphereEmitter() {
                 Name = "Flames",
@@ -190,8 +190,8 @@ namespace OCD {
                     new CooldownController { CooldownPeriod = 0.25f }
                 } 
             };
-            lgm1 = new LinearGravityModifier(){GravityVector = smokeDirection, Strength = 16 * 1.5625f };
-            emitter1.Modifiers.Add(lgm1);
+            flameGravity = new LinearGravityModifier(){GravityVector = smokeDirection, Strength = 16 * 1.5625f };
+            emitter1.Modifiers.Add(flameGravity);
 
             PointEmitter emitter2 = new PointEmitter() {
                 Name = "Sparks",
@@ -278,7 +278,7 @@ namespace OCD {
                 ParticleTextureAssetPath = "Particle006",
                 BlendMode = EmitterBlendMode.Alpha,
                 Modifiers = { 
-                    (lgm2 = new LinearGravityModifier(){GravityVector = -smokeDirection, Strength = 16 * 0.125f}),
+                    (sparkGravity = new LinearGravityModifier(){GravityVector = -smokeDirection, Strength = 16 * 0.125f}),
                     new ColourInterpolator2 { InitialColour = new Vector3(1f, 1f, 0.75f), FinalColour = new Vector3(1f, 0.75f, 0f) },
                     new ScaleInterpolator2 {InitialScale = 20f * 1.5f, FinalScale = 0f}
                 },
@@ -309,8 +309,8 @@ namespace OCD {
             }
 
             // Aims at the player's position raised by half a jump frame. It turns at
-            // cameraTurnSpeed, twice the barrel's rate.
-            eyeAngle = TurnToFace(Position, new Vector2(level.Player.Position.X, level.Player.Position.Y - level.Player.jumpAscending.FrameHeight / 2), eyeAngle, cameraTurnSpeed);
+            // eyeTurnSpeed, twice the barrel's rate.
+            eyeAngle = TurnToFace(Position, new Vector2(level.Player.Position.X, level.Player.Position.Y - level.Player.jumpAscending.FrameHeight / 2), eyeAngle, eyeTurnSpeed);
 
             foreach (Bullet bullet in bullets) {
                 if (bullet.alive == true) {
@@ -326,7 +326,7 @@ namespace OCD {
             // The barrel holds still while the firing sprite is shown, so the muzzle effect and
             // the bullet line up with the drawn barrel.
             if (!isFiring) {
-                cameraAngle = TurnToFace(Position, new Vector2(level.Player.Position.X, level.Player.Position.Y - level.Player.BoundingRectangle.Height / 2), cameraAngle, cannonTurnSpeed);
+                barrelAngle = TurnToFace(Position, new Vector2(level.Player.Position.X, level.Player.Position.Y - level.Player.BoundingRectangle.Height / 2), barrelAngle, cannonTurnSpeed);
             }
 
             if (spawnTime > 0) {
@@ -343,13 +343,13 @@ namespace OCD {
                     fireTime = 1f;
                     // The barrel direction is scaled by 4 to give the smoke and flame emitters a
                     // gravity vector along the shot.
-                    smokeDirection = new Vector3((float)Math.Cos(cameraAngle) * 4, (float)Math.Sin(cameraAngle) * 4, 0f);
-                    lgm.GravityVector = smokeDirection;
-                    lgm1.GravityVector = smokeDirection;
+                    smokeDirection = new Vector3((float)Math.Cos(barrelAngle) * 4, (float)Math.Sin(barrelAngle) * 4, 0f);
+                    smokeGravity.GravityVector = smokeDirection;
+                    flameGravity.GravityVector = smokeDirection;
 
                     // 38 px out along the barrel angle is where the muzzle effect spawns. For an
                     // angle of 0 and a position of (100, 200), it spawns at (138, 200).
-                    Vector3 newPosition = new Vector3((float)Math.Cos(cameraAngle) * 38 + position.X, (float)Math.Sin(cameraAngle) * 38 + position.Y, 0);
+                    Vector3 newPosition = new Vector3((float)Math.Cos(barrelAngle) * 38 + position.X, (float)Math.Sin(barrelAngle) * 38 + position.Y, 0);
                     // Only triggers when the point falls inside the 1280x768 view that starts at
                     // the camera position.
                     if ((level.cameraPositionXAxis + 1280 >= newPosition.X) && (newPosition.X >= level.cameraPositionXAxis) &&
@@ -380,7 +380,7 @@ namespace OCD {
                     bullet.position = new Vector2(Position.X - bullet.sprite.Width / 2, Position.Y - bullet.sprite.Height / 2);
                     // 16 px per update along the barrel. This is per frame, not scaled by elapsed
                     // time.
-                    bullet.velocity = 16 * new Vector2((float)Math.Cos(cameraAngle), (float)Math.Sin(cameraAngle));
+                    bullet.velocity = 16 * new Vector2((float)Math.Cos(barrelAngle), (float)Math.Sin(barrelAngle));
                     return;
                 }
             }
@@ -399,8 +399,8 @@ namespace OCD {
                     // call OnPlayerKilled again.
                     if (bulletRectangle.Intersects(level.Player.BoundingRectangle) && (level.Player.isAlive)) {
                         level.OnPlayerKilled(Vector2.Zero, 0);
-                        hit = new Vector2(bullet.position.X + bullet.sprite.Width / 2, bullet.position.Y + bullet.sprite.Height * 2);
-                        sprite.PlayAnimation(hitLanded);
+                        hitPosition = new Vector2(bullet.position.X + bullet.sprite.Width / 2, bullet.position.Y + bullet.sprite.Height * 2);
+                        hit.PlayAnimation(hitLanded);
                         hitReset = TimeSpan.FromSeconds(0.5);
                         bullet.alive = false;
                     }
@@ -421,11 +421,11 @@ namespace OCD {
                             // If this tile is collidable,
                             TileCollision collision = Level.GetCollision(x, y);
                             if (collision == TileCollision.Impassable && bulletRectangle.Intersects(bulletMiniRectangle)) {
-                                hit = new Vector2(bullet.position.X + bullet.sprite.Width / 2, bullet.position.Y + bullet.sprite.Height / 2);
+                                hitPosition = new Vector2(bullet.position.X + bullet.sprite.Width / 2, bullet.position.Y + bullet.sprite.Height / 2);
                                 // The sparks fall back opposite the firing direction, much harder
                                 // than the muzzle smoke, since the scale is 60 times.
-                                lgm2.GravityVector = - smokeDirection * 60;
-                                sprite.PlayAnimation(hitLanded);
+                                sparkGravity.GravityVector = - smokeDirection * 60;
+                                hit.PlayAnimation(hitLanded);
                                 // The same 0.5 s window as a player hit. It drives both the hit
                                 // animation and the spark trigger below.
                                 hitReset = TimeSpan.FromSeconds(0.5);
@@ -438,9 +438,9 @@ namespace OCD {
                 }
                 // hitReset starts at 0.5 and counts down, so this holds for the first 0.2 s after
                 // a hit. The hit point must also lie inside the 1280x768 view.
-                if ((hitReset >= TimeSpan.FromSeconds(0.3)) && (level.cameraPositionXAxis + 1280 >= hit.X) && (hit.X >= level.cameraPositionXAxis) &&
-                    (level.cameraPositionYAxis + 768 >= hit.Y) && (hit.Y >= level.cameraPositionYAxis)) {
-                    Vector3 effectLocation = new Vector3(hit, 0);
+                if ((hitReset >= TimeSpan.FromSeconds(0.3)) && (level.cameraPositionXAxis + 1280 >= hitPosition.X) && (hitPosition.X >= level.cameraPositionXAxis) &&
+                    (level.cameraPositionYAxis + 768 >= hitPosition.Y) && (hitPosition.Y >= level.cameraPositionYAxis)) {
+                    Vector3 effectLocation = new Vector3(hitPosition, 0);
                     sparkEffect.Trigger(ref effectLocation);
                 }
             }
@@ -496,10 +496,10 @@ namespace OCD {
             // Exactly one barrel texture is drawn each frame, picked by isFiring. Both rotate
             // about the texture centre.
             if (isFiring) {
-                spriteBatch.Draw(cannonFiring, this.Position, null, Color.White, cameraAngle, Origin, 1.0f, SpriteEffects.None, 0);
+                spriteBatch.Draw(cannonFiring, this.Position, null, Color.White, barrelAngle, Origin, 1.0f, SpriteEffects.None, 0);
             }
             if (!isFiring) {
-                spriteBatch.Draw(cannonTexture, this.Position, null, Color.White, cameraAngle, Origin, 1.0f, SpriteEffects.None, 0);
+                spriteBatch.Draw(cannonTexture, this.Position, null, Color.White, barrelAngle, Origin, 1.0f, SpriteEffects.None, 0);
             }
             // The eye uses the barrel texture's Origin, so it pivots about the same centre point.
             spriteBatch.Draw(eye, new Vector2(position.X, position.Y), null, Color.White, eyeAngle, Origin, 1.0f, SpriteEffects.None, 0);
@@ -507,7 +507,7 @@ namespace OCD {
             // The hit animation is swapped back to the blank one once the 0.5 s window has run
             // out.
             if (hitReset <= TimeSpan.Zero) {
-                sprite.PlayAnimation(blank);
+                hit.PlayAnimation(blank);
             }
         }
 

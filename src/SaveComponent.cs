@@ -464,13 +464,13 @@ namespace OCD
         {
             Android.App.AlertDialog.Builder alert =
                 new Android.App.AlertDialog.Builder(Game.Activity);
-            Android.Widget.TextView tv5 = new Android.Widget.TextView(Game.Activity);
-            tv5.Text = "Please select another stage for leaderboards.";
-            tv5.Gravity = Android.Views.GravityFlags.Center;
-            tv5.SetPadding(20, 25, 20, 25);
-            tv5.TextSize = 16;
-            tv5.SetTextColor(Android.Graphics.Color.White);
-            alert.SetView(tv5);
+            Android.Widget.TextView messageView = new Android.Widget.TextView(Game.Activity);
+            messageView.Text = "Please select another stage for leaderboards.";
+            messageView.Gravity = Android.Views.GravityFlags.Center;
+            messageView.SetPadding(20, 25, 20, 25);
+            messageView.TextSize = 16;
+            messageView.SetTextColor(Android.Graphics.Color.White);
+            alert.SetView(messageView);
             alert.SetPositiveButton("OK", OkClicked);
 
             Android.Widget.TextView tvTitle = new Android.Widget.TextView(Game.Activity);

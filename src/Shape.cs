@@ -106,16 +106,16 @@ namespace OCD
         /// </summary>
         protected virtual void CalculateProjectionAxes()
         {
-            var count = 0;
+            var next = 0;
 
             for (int i = 0; i < vertices.Length; i++)
             {
-                count = i + 1;
+                next = i + 1;
 
-                if (count >= vertices.Length)
-                    count = 0;
+                if (next >= vertices.Length)
+                    next = 0;
 
-                Axes[i] = Vector2.Normalize(vertices[i] - vertices[count]);
+                Axes[i] = Vector2.Normalize(vertices[i] - vertices[next]);
                 // Rotates the edge direction a quarter turn to get its normal; edge (1, 0) gives
                 // axis (0, 1).
                 Axes[i] = new Vector2(-Axes[i].Y, Axes[i].X);

@@ -132,10 +132,10 @@ namespace OCD
 
             // Leading edge of the saw in the direction of travel. For example, Y = 200 moving +1
             // gives 200 + 48 = 248.
-            float posisi = Position.Y + ((texture.Height / 2) * (int)direction);
+            float leadingEdgeY = Position.Y + ((texture.Height / 2) * (int)direction);
             // Subtracting direction here and adding it back in the next check means the tile
-            // tested is the one containing the leading edge. For example, 248/64 gives row 3.
-            int y = (int)(Math.Floor(posisi / Tile.Height))-(int)direction;
+            // tested is the one containing the leading edge. For example, 248/48 gives row 5.
+            int y = (int)(Math.Floor(leadingEdgeY / Tile.Height))-(int)direction;
             int x = (int)Math.Floor(Position.X / Tile.Width);
 
             // A saw stops for one frame on an Impassable or Reaction tile and flips its sign. It
