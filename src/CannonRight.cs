@@ -462,9 +462,7 @@ namespace OCD
                     bullet.position = new Vector2(this.position.X - cannon.FrameWidth / 2 - bullet.sprite.Width / 2,
                         this.position.Y - cannon.FrameHeight / 2 - bullet.sprite.Height / 2);
                     //fixed horizontal speed to the right
-                    float vx = 16f, vy = 0f;
-                    //store as a velocity vector
-                    bullet.velocity = new Vector2(vx, vy);
+                    bullet.velocity = new Vector2(16f, 0f);
 
                     //stop looking for a free bullet
                     break;

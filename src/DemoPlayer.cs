@@ -422,8 +422,8 @@ namespace OCD
                 {
                     // Animation speed follows run speed. At 520 the frame time is 0.08-0.047 =
                     // 0.033 s; at 260 it is 0.0565 s. At zero the last value is kept.
-                    float x = Math.Abs(velocity.X) / 520;
-                    sprinting.FrameTime = 0.08f - (0.047f * x);
+                    float velocityPercentage = Math.Abs(velocity.X) / MaxRunSpeed;
+                    sprinting.FrameTime = 0.08f - (0.047f * velocityPercentage);
                 }
 
                 #endregion
@@ -672,7 +672,7 @@ namespace OCD
             // Positions are kept on whole pixels. At 60 updates a second, speeds under 30 move
             // less than half a pixel, round away and are zeroed below; this is how the player
             // comes to rest exactly.
-            Position = new Vector2((int)Math.Round(Position.X), (float)(int)Math.Round(Position.Y));
+            Position = new Vector2((int)Math.Round(Position.X), (int)Math.Round(Position.Y));
 
             // If the collision stops us from moving, reset the velocity to zero.
             HandleCollisions();

@@ -248,7 +248,7 @@ namespace OCD
                 // impassable tile ahead is a wall, and collision value 0 under the feet ahead is
                 // an edge.
                 if (Level.GetCollision(tileX + (int)direction, tileY - 1) == TileCollision.Impassable ||
-                   (int)Level.GetCollision(tileX + (int)direction, tileY) == 0)
+                   Level.GetCollision(tileX + (int)direction, tileY) == TileCollision.Passable)
                 {
                     // reached a wall or can't move forward, so reverse direction.
                     waitTime = MaxWaitTime;

@@ -205,8 +205,8 @@ namespace OCD
             // The direction is taken away here and added back in the collision checks below, so
             // the tile tested is the one holding the leading edge: 124 / 48 floors to 2, 2 - 1 + 1
             // = 2.
-            int TileY = (int)Math.Floor((float)Yvalue / Tile.Height) - (int)direction;
-            int TileX = (int)Math.Floor((float)Position.X / Tile.Width);
+            int TileY = (int)Math.Floor(Yvalue / Tile.Height) - (int)direction;
+            int TileX = (int)Math.Floor(Position.X / Tile.Width);
 
             // Fires only while the spike is at rest above and the player is alive, so a dead body
             // lying below never sets it off again.

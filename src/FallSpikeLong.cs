@@ -243,8 +243,8 @@ namespace OCD
             float Yvalue = Position.Y + (texture.Height / 2) * (int)direction;
             // With Y at 200 falling: 272 / 48 floors to 5, minus 1 gives 4, and the collision test
             // adds 1 back to check tile 5.
-            int TileY = (int)Math.Floor((float)Yvalue / Tile.Height) - (int)direction;
-            int TileX = (int)Math.Floor((float)Position.X / Tile.Width);
+            int TileY = (int)Math.Floor(Yvalue / Tile.Height) - (int)direction;
+            int TileX = (int)Math.Floor(Position.X / Tile.Width);
 
             if (!isFaulty)
             {

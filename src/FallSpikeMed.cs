@@ -216,8 +216,8 @@ namespace OCD
             float Yvalue = Position.Y + (texture.Height / 2) * (int)direction;
             // With Y at 100 falling: 148 / 48 floors to 3, minus 1 gives 2, and the test adds 1
             // back to check tile 3.
-            int TileY = (int)Math.Floor((float)Yvalue / Tile.Height) - (int)direction;
-            int TileX = (int)Math.Floor((float)Position.X / Tile.Width);
+            int TileY = (int)Math.Floor(Yvalue / Tile.Height) - (int)direction;
+            int TileX = (int)Math.Floor(Position.X / Tile.Width);
 
             if (!isFaulty)
             {

@@ -369,7 +369,7 @@ namespace OCD
                 spriteBatch.Begin(SpriteSortMode.Immediate, null, null, null, null, GlobalAssets.rgbSplit);
                 if (SaveComponent.isTiltControl)
                 {
-                    spriteBatch.Draw((Texture2D)finalTarget, Vector2.Zero, Color.White);
+                    spriteBatch.Draw(finalTarget, Vector2.Zero, Color.White);
                 }
                 else
                 {
@@ -393,7 +393,7 @@ namespace OCD
                 spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, null, null, null, GlobalAssets.shockwave);
                 if (SaveComponent.isTiltControl)
                 {
-                    spriteBatch.Draw((Texture2D)finalTarget, Vector2.Zero, Color.White);
+                    spriteBatch.Draw(finalTarget, Vector2.Zero, Color.White);
                 }
                 else
                 {

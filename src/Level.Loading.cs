@@ -90,12 +90,12 @@ namespace OCD
         /// the main map. Any placing character in this map, such as a start or an enemy, creates
         /// objects in the same lists as the main map.
         /// </summary>
-        private void LoadBackground(Stream fileStream1)
+        private void LoadBackground(Stream backgroundStream)
         {
             // Load the level and ensure all of the lines are the same length.
             int width;
             List<string> lines = new List<string>();
-            using (StreamReader reader = new StreamReader(fileStream1))
+            using (StreamReader reader = new StreamReader(backgroundStream))
             {
                 string line = reader.ReadLine();
                 width = line.Length;
@@ -461,7 +461,7 @@ namespace OCD
                 //Background
                 case '0':
                     // Picks one of three background rectangles per cell. random.Next(3) returns 0,
-                    // 1 or 2, and the same map can look different on each load.
+                    // 1 or 2, and the fixed seed gives a map the same picks on every load.
                     int bg = random.Next(3);
                     return bg == 0 ? LoadTile(TileCollision.Passable, Background0)
                          : bg == 1 ? LoadTile(TileCollision.Passable, Background1)
@@ -627,9 +627,8 @@ namespace OCD
         private Tile LoadTravelatorLeftTile(int x, int y, TileCollision collision, string spriteSet)
         {
             // Create a new travelator.
-            Vector2 move = GetBounds(x, y).GetBottomCenter();
-            travelatorLeftTiles.Add(new TravelatorLeft(world, this, new Vector2(move.X,
-                move.Y), collision, spriteSet));
+            Vector2 bottomCenter = GetBounds(x, y).GetBottomCenter();
+            travelatorLeftTiles.Add(new TravelatorLeft(world, this, bottomCenter, collision, spriteSet));
 
             // Return a blank tile.
             return new Tile(TileCollision.Impassable, BlankTile);
@@ -642,9 +641,8 @@ namespace OCD
         private Tile LoadTravelatorLeftEndLeftTile(int x, int y, TileCollision collision, string spriteSet)
         {
             // Create a new travelator.
-            Vector2 move = GetBounds(x, y).GetBottomCenter();
-            travelatorLeftEndLeftTiles.Add(new TravelatorLeft(world, this, new Vector2(move.X,
-                move.Y), collision, spriteSet));
+            Vector2 bottomCenter = GetBounds(x, y).GetBottomCenter();
+            travelatorLeftEndLeftTiles.Add(new TravelatorLeft(world, this, bottomCenter, collision, spriteSet));
 
             // Return a blank tile.
             return new Tile(TileCollision.Impassable, BlankTile);
@@ -653,9 +651,8 @@ namespace OCD
         private Tile LoadTravelatorLeftEndRightTile(int x, int y, TileCollision collision, string spriteSet)
         {
             // Create a new travelator.
-            Vector2 move = GetBounds(x, y).GetBottomCenter();
-            travelatorLeftEndRightTiles.Add(new TravelatorLeft(world, this, new Vector2(move.X,
-                move.Y), collision, spriteSet));
+            Vector2 bottomCenter = GetBounds(x, y).GetBottomCenter();
+            travelatorLeftEndRightTiles.Add(new TravelatorLeft(world, this, bottomCenter, collision, spriteSet));
 
             // Return a blank tile.
             return new Tile(TileCollision.Impassable, BlankTile);
@@ -668,9 +665,8 @@ namespace OCD
         private Tile LoadTravelatorRightTile(int x, int y, TileCollision collision, string spriteSet)
         {
             // Create a new travelator.
-            Vector2 move = GetBounds(x, y).GetBottomCenter();
-            travelatorRightTiles.Add(new TravelatorRight(world, this, new Vector2(move.X,
-                move.Y), collision, spriteSet));
+            Vector2 bottomCenter = GetBounds(x, y).GetBottomCenter();
+            travelatorRightTiles.Add(new TravelatorRight(world, this, bottomCenter, collision, spriteSet));
 
             // Return a blank tile.
             return new Tile(TileCollision.Impassable, BlankTile);
@@ -679,9 +675,8 @@ namespace OCD
         private Tile LoadTravelatorRightEndRightTile(int x, int y, TileCollision collision, string spriteSet)
         {
             // Create a new travelator.
-            Vector2 move = GetBounds(x, y).GetBottomCenter();
-            travelatorRightEndRightTiles.Add(new TravelatorRight(world, this, new Vector2(move.X,
-                move.Y), collision, spriteSet));
+            Vector2 bottomCenter = GetBounds(x, y).GetBottomCenter();
+            travelatorRightEndRightTiles.Add(new TravelatorRight(world, this, bottomCenter, collision, spriteSet));
 
             // Return a blank tile.
             return new Tile(TileCollision.Impassable, BlankTile);
@@ -690,9 +685,8 @@ namespace OCD
         private Tile LoadTravelatorRightEndLeftTile(int x, int y, TileCollision collision, string spriteSet)
         {
             // Create a new travelator.
-            Vector2 move = GetBounds(x, y).GetBottomCenter();
-            travelatorRightEndLeftTiles.Add(new TravelatorRight(world, this, new Vector2(move.X,
-                move.Y), collision, spriteSet));
+            Vector2 bottomCenter = GetBounds(x, y).GetBottomCenter();
+            travelatorRightEndLeftTiles.Add(new TravelatorRight(world, this, bottomCenter, collision, spriteSet));
 
             // Return a blank tile.
             return new Tile(TileCollision.Impassable, BlankTile);

@@ -38,17 +38,17 @@ namespace OCD
         Tile LoadCannonDownTile(int x, int y)
         {
             // A downward cannon is anchored at the bottom centre of its cell. A cell at (2, 1)
-            // gives (96, 96).
-            Vector2 bottomIsABasterd = GetBounds(x, y).GetBottomCenter();
-            cannonDowns.Add(new CannonDown(this, new Vector2(bottomIsABasterd.X, bottomIsABasterd.Y)));
+            // gives (160, 96).
+            Vector2 bottomCenter = GetBounds(x, y).GetBottomCenter();
+            cannonDowns.Add(new CannonDown(this, bottomCenter));
 
             return new Tile(TileCollision.Passable, BlankTile);
         }
 
         Tile LoadCannonRightTile(int x, int y)
         {
-            Vector2 bottomRightBasterd = GetBounds(x, y).GetBottomCenter();
-            cannonRights.Add(new CannonRight(this, new Vector2(bottomRightBasterd.X, bottomRightBasterd.Y)));
+            Vector2 bottomCenter = GetBounds(x, y).GetBottomCenter();
+            cannonRights.Add(new CannonRight(this, bottomCenter));
 
             return new Tile(TileCollision.Passable, BlankTile);
         }

@@ -2188,8 +2188,8 @@ namespace OCD
 				{
 					// Raw touch positions are mapped through the screen manager's offset and scale
 					// into the same coordinates as the fixed button rectangles.
-					Vector2 position = Vector2.Transform(location.Position - ScreenManager.InputTranslate, ScreenManager.InputScale);
-					var touchPoint = new Point((int)position.X, (int)position.Y);
+					Vector2 touchPosition = Vector2.Transform(location.Position - ScreenManager.InputTranslate, ScreenManager.InputScale);
+					var touchPoint = new Point((int)touchPosition.X, (int)touchPosition.Y);
 					System.Console.Write(touchPoint.ToString());
 					// Jump Touch
 					if (SaveComponent.isTiltControl == true)
@@ -2278,9 +2278,9 @@ namespace OCD
 			// acceleration downward due to gravity.
 			velocity.X += movement * MoveAcceleration * elapsed;
 			// Gravity is added before the jump curve runs, so during the ascent DoJump overwrites
-			// this value entirely. The upward clamp of -4800 matches MaxJumpSpeed, and the
+			// this value entirely. The upward clamp is -MaxJumpSpeed, and the
 			// downward clamp is MaxFallSpeed (1000).
-			velocity.Y = MathHelper.Clamp(velocity.Y + GravityAcceleration * elapsed, -4800, MaxFallSpeed);
+			velocity.Y = MathHelper.Clamp(velocity.Y + GravityAcceleration * elapsed, -MaxJumpSpeed, MaxFallSpeed);
 
 			velocity.Y = DoJump(velocity.Y, gameTime);
 
@@ -2304,7 +2304,7 @@ namespace OCD
 			// below compare exact floats, so without this rounding they would almost never match.
 			// Sub-pixel creep would also break the exact "Bottom == Top + 1" tests used for moving
 			// tiles.
-			Position = new Vector2((int)System.Math.Round((double)Position.X), (float)(int)System.Math.Round((double)Position.Y));
+			Position = new Vector2((int)System.Math.Round(Position.X), (int)System.Math.Round(Position.Y));
 
 			// If the player is now colliding with the level, separate them.
 			HandleCollisions();

@@ -985,7 +985,7 @@ namespace OCD
                 // The offset follows the direction the beam is cast in: pi/2 is down for type 2, 0
                 // is right for type 6, pi is left for type 7 and -pi/2 is up for type 8.
                 Vector2 pos = RotatedPosition(this.position, 1.5708f, 34);
-                Vector3 baseSparkPosition = new Vector3(new Vector2(pos.X, pos.Y), 0);
+                Vector3 baseSparkPosition = new Vector3(pos, 0);
 
                 if (level.cameraPositionXAxis + 1300 >= baseSparkPosition.X && baseSparkPosition.X >= level.cameraPositionXAxis)
                 {
@@ -998,7 +998,7 @@ namespace OCD
             else if (type == 6)
             {
                 Vector2 pos = RotatedPosition(this.position, 0, 34);
-                Vector3 baseSparkPosition = new Vector3(new Vector2(pos.X, pos.Y), 0);
+                Vector3 baseSparkPosition = new Vector3(pos, 0);
 
                 if (level.cameraPositionXAxis + 1300 >= baseSparkPosition.X && baseSparkPosition.X >= level.cameraPositionXAxis)
                 {
@@ -1011,7 +1011,7 @@ namespace OCD
             else if (type == 7)
             {
                 Vector2 pos = RotatedPosition(this.position, 3.14159f, 34);
-                Vector3 baseSparkPosition = new Vector3(new Vector2(pos.X, pos.Y), 0);
+                Vector3 baseSparkPosition = new Vector3(pos, 0);
 
                 if (level.cameraPositionXAxis + 1300 >= baseSparkPosition.X && baseSparkPosition.X >= level.cameraPositionXAxis)
                 {
@@ -1024,7 +1024,7 @@ namespace OCD
             else if (type == 8)
             {
                 Vector2 pos = RotatedPosition(this.position, -1.5708f, 34);
-                Vector3 baseSparkPosition = new Vector3(new Vector2(pos.X, pos.Y), 0);
+                Vector3 baseSparkPosition = new Vector3(pos, 0);
 
                 if (level.cameraPositionXAxis + 1300 >= baseSparkPosition.X && baseSparkPosition.X >= level.cameraPositionXAxis)
                 {
@@ -1058,7 +1058,7 @@ namespace OCD
                 if (type == 4)
                 {
                     Vector2 pos = RotatedPosition(this.position, 0, 34);
-                    Vector3 baseSparkPosition = new Vector3(new Vector2(pos.X, pos.Y), 0);
+                    Vector3 baseSparkPosition = new Vector3(pos, 0);
 
                     if (level.cameraPositionXAxis + 1300 >= baseSparkPosition.X && baseSparkPosition.X >= level.cameraPositionXAxis)
                     {
@@ -1071,7 +1071,7 @@ namespace OCD
                 else if (type == 5)
                 {
                     Vector2 pos = RotatedPosition(this.position, 3.14159f, 34);
-                    Vector3 baseSparkPosition = new Vector3(new Vector2(pos.X, pos.Y), 0);
+                    Vector3 baseSparkPosition = new Vector3(pos, 0);
 
                     if (level.cameraPositionXAxis + 1300 >= baseSparkPosition.X && baseSparkPosition.X >= level.cameraPositionXAxis)
                     {
@@ -1084,7 +1084,7 @@ namespace OCD
                 else
                 {
                     Vector2 pos = RotatedPosition(this.position, 1.5708f, 34);
-                    Vector3 baseSparkPosition = new Vector3(new Vector2(pos.X, pos.Y), 0);
+                    Vector3 baseSparkPosition = new Vector3(pos, 0);
 
                     if (level.cameraPositionXAxis + 1300 >= baseSparkPosition.X && baseSparkPosition.X >= level.cameraPositionXAxis)
                     {

@@ -28,7 +28,7 @@ namespace OCD
     {
         Texture2D stageTitle;
         string totalDeathString;
-        Vector2 deathStringSize, timeStringPosition;
+        Vector2 deathStringSize, timeStringSize;
         public TimeSpan stageTime;
         string timeString;
         Vector2 timeStringPos, deathStringPos, newBestOrigin;
@@ -119,9 +119,8 @@ namespace OCD
             // example, 2 min 5.042 s gives "02:05.042". Hours are dropped, so a run of an hour or
             // more wraps back to "00" minutes.
             timeString = stageTime.Minutes.ToString("00") + ":" + stageTime.Seconds.ToString("00") + "." + stageTime.Milliseconds.ToString("000");
-            // Despite its name, this holds the measured text size. It is used further down to
-            // centre the time horizontally.
-            timeStringPosition = GlobalAssets.whiteRabbit.MeasureString(timeString);
+            // Measured here and used further down to centre the time horizontally.
+            timeStringSize = GlobalAssets.whiteRabbit.MeasureString(timeString);
 
 
             //SET UP CONFETTI
@@ -375,10 +374,9 @@ namespace OCD
 
                 if (ScreenManager.helper.signedIn)
                 {
-                    double tempTimeMilli = stageTime.TotalMilliseconds;
                     // The score is whole milliseconds, with the fractional part truncated. For
                     // example, 125042.7 ms becomes 125042.
-                    ScreenManager.helper.SubmitScore("LEADERBOARD_TUTORIAL_ID", (long)tempTimeMilli);
+                    ScreenManager.helper.SubmitScore("LEADERBOARD_TUTORIAL_ID", (long)stageTime.TotalMilliseconds);
                 }
                 
                 // Finishing this chapter always grants its completion achievement on the first
@@ -457,8 +455,7 @@ namespace OCD
 
                 if (ScreenManager.helper.signedIn)
                 {
-                    double tempTimeMilli = stageTime.TotalMilliseconds;
-                    ScreenManager.helper.SubmitScore("LEADERBOARD_COMMAND_LOSER_ID", (long)tempTimeMilli);
+                    ScreenManager.helper.SubmitScore("LEADERBOARD_COMMAND_LOSER_ID", (long)stageTime.TotalMilliseconds);
                 }
 
                 if (!SaveComponent.sawLoser)
@@ -537,8 +534,7 @@ namespace OCD
                 
                 if (ScreenManager.helper.signedIn)
                 {
-                    double tempTimeMilli = stageTime.TotalMilliseconds;
-                    ScreenManager.helper.SubmitScore("LEADERBOARD_THWOMPER_DASH_ID", (long)tempTimeMilli);
+                    ScreenManager.helper.SubmitScore("LEADERBOARD_THWOMPER_DASH_ID", (long)stageTime.TotalMilliseconds);
                 }
 
                 if (!SaveComponent.thwomperStomper)
@@ -619,8 +615,7 @@ namespace OCD
 
                 if (ScreenManager.helper.signedIn)
                 {
-                    double tempTimeMilli = stageTime.TotalMilliseconds;
-                    ScreenManager.helper.SubmitScore("LEADERBOARD_ESCAPISM_ID", (long)tempTimeMilli);
+                    ScreenManager.helper.SubmitScore("LEADERBOARD_ESCAPISM_ID", (long)stageTime.TotalMilliseconds);
                 }
 
                 if (!SaveComponent.readBetweenLasers)
@@ -700,8 +695,7 @@ namespace OCD
 
                 if (ScreenManager.helper.signedIn)
                 {
-                    double tempTimeMilli = stageTime.TotalMilliseconds;
-                    ScreenManager.helper.SubmitScore("LEADERBOARD_MOON_BOUND_ID", (long)tempTimeMilli);
+                    ScreenManager.helper.SubmitScore("LEADERBOARD_MOON_BOUND_ID", (long)stageTime.TotalMilliseconds);
                 }
             }
 
@@ -800,7 +794,7 @@ namespace OCD
             resultPos = new Vector2(640 - (GlobalAssets.resultsBox.Width / 2), 384 - (GlobalAssets.resultsBox.Height / 2));
             stageTitlePos = new Vector2((640 + 2) - (stageTitle.Width / 2), 216);
             totalTimePos = new Vector2(640 - (GlobalAssets.totalTime.Width / 2), 474);
-            timeStringPos = new Vector2(640 - timeStringPosition.X / 2, 502);
+            timeStringPos = new Vector2(640 - timeStringSize.X / 2, 502);
             nextStarStringPos = new Vector2(640 - nextStarStringSize.X / 2, 566);
             titleOrigin = new Vector2(GlobalAssets.completeTitle.Width / 2, GlobalAssets.completeTitle.Height / 2);
 
@@ -888,10 +882,10 @@ namespace OCD
         public override void HandleInput(InputState input)
         {
 
-              PlayerIndex Idx;
+              PlayerIndex playerIndex;
 
               // The hardware Back button works the same way as Next.
-              if (input.IsNewButtonPress(Buttons.Back, ControllingPlayer, out Idx))
+              if (input.IsNewButtonPress(Buttons.Back, ControllingPlayer, out playerIndex))
               {
                   saveAndExit();
                   SaveComponent.isPlaying = false;

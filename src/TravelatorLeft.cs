@@ -95,7 +95,7 @@ namespace OCD
         {
             // Shifts the anchor up by half of the 48-pixel frame height, so every later position,
             // including the physics body, is measured from this raised point.
-            position.Y -= 48 / 2;
+            position.Y -= Tile.Height / 2;
             // The name picks the sheet row: B-prefixed names use rows 48, 96 and 144, the others
             // rows 192, 240 and 288. An unknown name leaves travelLeft null, and the bounds code
             // below then throws.
@@ -137,7 +137,7 @@ namespace OCD
             // frame's left edge.
             int width = (int)(travelLeft.FrameWidth * 0.99);
             int left = (travelLeft.FrameWidth - width) / 2;
-            int height = (int)travelLeft.FrameHeight;
+            int height = travelLeft.FrameHeight;
             // The height equals the frame height, so top is always 0.
             int top = travelLeft.FrameHeight - height;
             localBounds = new Rectangle(left, top, width, height);

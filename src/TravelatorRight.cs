@@ -102,7 +102,7 @@ namespace OCD
         {
             // Raises the anchor by half of the 48-pixel frame, the same as the left belt. The body
             // offsets below depend on this shift.
-            position.Y -= 48 / 2;
+            position.Y -= Tile.Height / 2;
             // Same row selection as the left belt. An unknown name leaves travelRight null, and
             // the width calculation below then fails.
             if (name == ("TravelatorBL"))
@@ -141,7 +141,7 @@ namespace OCD
             // 99% width, centred: 64 becomes 63 with left 0. The full height gives top 0.
             int width = (int)(travelRight.FrameWidth * 0.99);
             int left = (travelRight.FrameWidth - width) / 2;
-            int height = (int)travelRight.FrameHeight;
+            int height = travelRight.FrameHeight;
             int top = travelRight.FrameHeight - height;
             localBounds = new Rectangle(left, top, width, height);
         }
