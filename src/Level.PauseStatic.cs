@@ -113,7 +113,7 @@ namespace OCD
 
 
             // The third block covers Top7 to Top7 + 40 with only glitch46 to glitch55. The second
-            // ten rows, from 104, reuse them in the same order, so the top and bottom halves of
+            // ten rows, from Top7 + 20, reuse them in the same order, so the top and bottom halves of
             // this block shift the same way.
             spriteBatch.Draw(finalTarget, null, new Rectangle((int)glitch46, lockaxis.Top7, 1280, 2), new Rectangle(0, lockaxis.Top7, 1280, 2), Vector2.Zero, 0, Vector2.Zero, Color.White * flickerBrightness3);
             spriteBatch.Draw(finalTarget, null, new Rectangle((int)glitch47 + (int)pauseFlicker, lockaxis.Top7 + 2, 1280, 2), new Rectangle(0, lockaxis.Top7 + 2, 1280, 2), Vector2.Zero, 0, Vector2.Zero, Color.White * flickerBrightness2);

@@ -770,7 +770,7 @@ namespace OCD
                 //Sparks will fly off the power levels of each
                 if (SaveComponent.iCurrent == 3 && PageFlipControl.tracker.CurrentPageOffset == 0)
                 {
-                    //Adds sparks to the right hand side power levels
+                    //Adds sparks to the left hand side power levels
                     Vector3 origin = new Vector3(PageFlipControl.tracker.CurrentPageOffset + 544, 381, 0.0f);
                     // Two emit points at the same x, at heights 381 and 316. The pair at x 736
                     // mirrors this pair at x 544, which are 96 pixels on either side of centre
@@ -778,7 +778,7 @@ namespace OCD
                     Vector3 origin2 = new Vector3(PageFlipControl.tracker.CurrentPageOffset + 544, 316, 0.0f);
                     baseSpark.Trigger(ref origin);
                     baseSpark.Trigger(ref origin2);
-                    //Adds sparks to the left hand side power levels
+                    //Adds sparks to the right hand side power levels
                     Vector3 origin3 = new Vector3(PageFlipControl.tracker.CurrentPageOffset + 736, 381, 0.0f);
                     Vector3 origin4 = new Vector3(PageFlipControl.tracker.CurrentPageOffset + 736, 316, 0.0f);
                     baseSpark.Trigger(ref origin3);
