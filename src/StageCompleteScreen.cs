@@ -20,9 +20,10 @@ namespace OCD
 {
     /// <summary>
     /// Results screen for a finished chapter. Works on the chapter-end indices 9, 19, 29, 39, 49,
-    /// 59 and 69: LoadContent picks the title, awards stars and records bests for these, and other
-    /// indices leave stageTitle null. The scene is drawn into a 1280x768 target, then copied to the
-    /// main target through the rgbSplit effect with a small shake offset.
+    /// 59 and 69: LoadContent picks the title (the level select's for 59 and 69), awards stars and
+    /// records bests for these, and other indices leave stageTitle null. The scene is drawn into a
+    /// 1280x768 target, then copied to the main target through the rgbSplit effect with a small
+    /// shake offset.
     /// </summary>
     class StageCompleteScreen : GameScreen
     {
@@ -278,6 +279,14 @@ namespace OCD
             else if (levelIndex == 49)
             {
                 stageTitle = GlobalAssets.stageTitleC5;
+            }
+            else if (levelIndex == 59)
+            {
+                stageTitle = GlobalAssets.stageTitle6;
+            }
+            else if (levelIndex == 69)
+            {
+                stageTitle = GlobalAssets.stageTitle7;
             }
 
             // END LEVEL TITLE LOGIC

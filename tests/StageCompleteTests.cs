@@ -113,5 +113,24 @@ namespace OCD.Tests
                 }
             });
         }
+
+        [Fact]
+        public void TheLastStagesOpenTheirResultsWithATitleAndRecordTheirBest()
+        {
+            fixture.Run(() =>
+            {
+                using (TempSaveFolder folder = new TempSaveFolder())
+                {
+                    SaveComponent.stage6ABest = SaveComponent.stage7ABest = TimeSpan.FromDays(1);
+                    foreach (int levelIndex in new[] { 59, 69 })
+                    {
+                        fixture.ShowAlone(new StageCompleteScreen(levelIndex, TimeSpan.FromSeconds(40), 3));
+                        fixture.Step(Frame);
+                    }
+                    Assert.Equal(TimeSpan.FromSeconds(40), SaveComponent.stage6ABest);
+                    Assert.Equal(TimeSpan.FromSeconds(40), SaveComponent.stage7ABest);
+                }
+            });
+        }
     }
 }
