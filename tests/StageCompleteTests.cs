@@ -115,7 +115,7 @@ namespace OCD.Tests
         }
 
         [Fact]
-        public void TheLastStagesOpenTheirResultsWithATitleAndRecordTheirBest()
+        public void Stages6And7OpenTheirResultsWithATitleAndRecordTheirBest()
         {
             fixture.Run(() =>
             {
